@@ -1,0 +1,16 @@
+using UnityEngine;
+using Core.Combat;
+
+public class HairReleaser : MonoBehaviour {
+
+    public GameObject owner;
+
+
+    protected void DeadCharacterFinishedBlinking(GameObject deadCharacter) {
+        if (deadCharacter == owner) {
+            owner = null;
+            // the model is free
+            HairManager.Instance.SendMessage("OnHairReleased", this.gameObject);
+        }
+    }
+}

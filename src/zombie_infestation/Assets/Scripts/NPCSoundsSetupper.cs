@@ -1,0 +1,84 @@
+using UnityEngine;
+
+public class NPCSoundsSetupper : MonoBehaviour {
+	
+	public AudioClip[] npcWalkings;
+	public AudioClip[] npcDeath;
+	public AudioClip[] npcAttack;
+	
+	public AudioClip[] bossWalkings;
+	public AudioClip[] bossDeath;
+	public AudioClip[] bossAttack;
+	
+	public AudioClip zombieExplosion;
+	
+	protected int walkingCounter;
+	protected int deathCounter;
+	protected int attackCounter;
+	
+	protected int bossWalkingCounter;
+	protected int bossDeathCounter;
+	protected int bossAttackCounter;
+	
+
+	public static void Shuffle<T>(T[] array) {
+	  for (int i = array.Length; i > 1; i--) {
+	     int j = Random.Range(0, i - 1); 
+	     T tmp = array[j];
+	     array[j] = array[i - 1];
+	     array[i - 1] = tmp;
+  		}
+	}
+	
+	public void GetNPCSounds(NPCSounds npcs)
+	{
+		Character c = npcs.gameObject.GetComponent<Character>();
+		switch ( c.characterClass ) {
+			case Character.CharacterClasses.Zombie:
+			case Character.CharacterClasses.Exploder:
+			case Character.CharacterClasses.Runner: {
+				npcs.death = npcDeath[deathCounter++ % npcDeath.Length];
+				npcs.attack = npcAttack[attackCounter++ % npcAttack.Length];
+				npcs.walking = npcWalkings[walkingCounter++ % npcWalkings.Length];
+				break;
+			}
+		}
+		
+		switch ( c.characterClass ) {
+			case Character.CharacterClasses.Exploder: {
+				npcs.explosion = zombieExplosion;
+				break;
+			}
+		}
+		
+		switch ( c.characterClass ) {
+			case Character.CharacterClasses.BigZombie:
+			case Character.CharacterClasses.Thrower: {
+				npcs.death = npcDeath[bossDeathCounter++ % npcDeath.Length];
+				npcs.attack = npcAttack[bossAttackCounter++ % npcAttack.Length];
+				
+				npcs.walking = bossWalkings[bossWalkingCounter++ % bossWalkings.Length];
+				break;
+			}
+		}
+	}
+	
+	void Awake()
+	{
+		walkingCounter = 0;
+		deathCounter = 0;
+		attackCounter = 0;
+		
+		bossWalkingCounter = 0;
+		bossDeathCounter = 0;
+		bossAttackCounter = 0;
+		
+		Shuffle<AudioClip>( npcWalkings );
+		Shuffle<AudioClip>( npcDeath );
+		Shuffle<AudioClip>( npcAttack );
+		
+		Shuffle<AudioClip>( bossWalkings );
+		Shuffle<AudioClip>( bossDeath );
+		Shuffle<AudioClip>( bossAttack );
+	}
+}
