@@ -42,7 +42,7 @@ public class UIFader : MonoBehaviour
 			}
 		}
 
-		public FadeMessage(UIFader.FadeType _type, float _duration, Action _callback)
+		public FadeMessage(UIFader.FadeType _type, float _duration, Action _callback = null)
 		{
 			this.type = _type;
 			this.duration = _duration;

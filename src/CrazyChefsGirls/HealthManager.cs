@@ -1,5 +1,4 @@
 using UnityEngine;
-using pumpkin.tween;
 using pumpkin.display;
 
 public class HealthManager : MonoBehaviour {

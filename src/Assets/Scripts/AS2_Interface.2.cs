@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using pumpkin.display;
 using pumpkin.events;
-using pumpkin.tweener;
-using pumpkin.filters;
 using pumpkin.text;
-using PumpkinParsers;
 
 public partial class AS2_Interface : FiniteStateMachine
 {

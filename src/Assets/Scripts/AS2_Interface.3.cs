@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using pumpkin.display;
 using pumpkin.events;
-using pumpkin.swf;
 using pumpkin.text;
 
 public partial class AS2_Interface : FiniteStateMachine

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using pumpkin.display;
 using pumpkin.events;
-using pumpkin.swf;
 using pumpkin.text;
 using UnityEngine;
 

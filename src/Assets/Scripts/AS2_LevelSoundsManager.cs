@@ -111,7 +111,7 @@ public class AS2_LevelSoundsManager : MonoBehaviour
         float now = TimeManager.Instance.MasterSource.TotalTime;
         float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
 
-        if (gameManager.GameState == FKGameState.Start)
+        if (gameManager.GameState == AS2_GameManager.GameStates.Start)
         {
             return;
         }

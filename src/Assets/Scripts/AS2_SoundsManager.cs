@@ -77,7 +77,7 @@ public class AS2_SoundsManager : MonoBehaviour
 	
 	void HalfWayPassed()
 	{
-		if(gameManager.CurrentDifficult == LevelDifficult.easy_difficult)
+		if(gameManager.CurrentDifficult == AS2_GameManager.GameDifficults.Easy)
 		{
 			PlayGeneralGameSound(GeneralGameSounds.bonus_energy);
 		}

@@ -215,7 +215,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 		if(character.IsDead || character.IsFrozen)
 			return;
 		
-		if(gameManager.GameState == AS2_GameManager.GameState.endLevelPlayerWins)
+		if(gameManager.GameState == AS2_GameManager.GameStates.endLevelPlayerWins)
 			return;
 					
 		var time = TimeManager.Instance.MasterSource.TotalTime;

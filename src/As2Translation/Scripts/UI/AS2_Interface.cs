@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using pumpkin.events;
 using pumpkin.display;
-using pumpkin.geom;
 using pumpkin.text;
-using pumpkin.xml;
 
 
 public partial class AS2_Interface : FiniteStateMachine {
@@ -206,7 +204,7 @@ public partial class AS2_Interface : FiniteStateMachine {
                 case AS2_GameManager.GameDifficults.Hard:
                     diff = "Hard";
                     break;
-                case AS2_GameManager.GameDifficults.Extreme:
+                case AS2_GameManager.GameDifficults.Expert:
                     diff = "Extreme";
                     break;
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core.Combat;
 
 public class HairReleaser : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Core.Combat;
 using DALTETEC.Core;
 
 [AddComponentMenu("SaloonBrawl_2/Pools/HatManager")]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Combat;
 using DALTETEC.Core;
 
 [AddComponentMenu("SaloonBrawl_2/Pools/MustacheManager")]

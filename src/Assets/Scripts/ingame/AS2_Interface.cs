@@ -4,8 +4,6 @@ using pumpkin.events;
 using System.Linq;
 using pumpkin.text;
 using System.Collections.Generic;
-using pumpkin.swf;
-using pumpkin.net;
 
 public partial class AS2_Interface : FiniteStateMachine
 {

@@ -4,10 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using pumpkin.display;
 using pumpkin.events;
-using pumpkin.utils;
 using pumpkin.text;
-using pumpkin.swf;
-using pumpkin;
 
 
 

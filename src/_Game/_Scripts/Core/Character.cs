@@ -165,7 +165,7 @@ public class Character : MonoBehaviour {
 		}
 
 		if (IsHumanPlayer) {
-			CurrentMovement.forcedDirection = transform.forward;
+			currentMovement.forcedDirection = transform.forward;
 		}
 	}
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DALTETEC.Math;
-using DALTETEC.Utils;
 public class Projectile : MonoBehaviour {
 	private WeaponsManager weaponsManager;
 	protected WeaponsManager.WeaponData currentWeaponData;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using pumpkin.display;
-using pumpkin.swf;
 
 public class NPCPositionUpdater : MonoBehaviour {
 	

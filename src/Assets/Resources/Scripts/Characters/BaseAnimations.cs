@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using DALTETEC.Core;
-using DALTETEC.AndroidInterface;
 
 [AddComponentMenu("Player/BaseAnimations")]
 public class BaseAnimations : MonoBehaviour
@@ -900,7 +899,7 @@ public class BaseAnimations : MonoBehaviour
 					break;
 			}
 			
-			if(character.characterClass == Character.CharacterClasses.Thrower && gameManager.GameOverType == AS2_GameManager.GameOverTypes.NotOver)
+			if(character.characterClass == Character.CharacterClasses.Thrower && gameManager.GameOverType == AS2_GameManager.GameOverTypes.None)
 			{
 				LevelRoot.Instance.BroadcastMessage("OnBossBombLaunch", character);
 				

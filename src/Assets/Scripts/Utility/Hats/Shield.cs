@@ -106,7 +106,7 @@ public class Shield : MonoBehaviour
 	protected void OnHit(MovelistManager.HitData hitData)
 	{
 		// don't do anything if it's the central character
-		if (characterType != Character.CharacterClasses.central)
+		if (characterType != Character.CharacterClasses.Player)
 		{
 			EnemyHitAction(hitData);
 		}
