@@ -47,6 +47,7 @@ namespace Host
 			{
 				prefabs = new GameObject("Prefabs");
 				prefabs.SetActive(false);
+				Object.DontDestroyOnLoad(prefabs);
 			}
 			return New(name, prefabs);
 		}
@@ -109,7 +110,7 @@ namespace Host
 		// A level scene, built when the game loads it: its content goes under LevelRoot.
 		public static void BuildLevel(string name)
 		{
-			Debug.Log("Loading level " + name);
+			LevelScene.Build(name, LevelRoot.Instance.gameObject);
 		}
 	}
 }

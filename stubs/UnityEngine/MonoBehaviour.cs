@@ -95,8 +95,9 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
+		internal float loaded;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
+		public float progress { get { return done ? 1 : Mathf.Min(loaded, 0.9f); } }
 	}
 
 	// A web request: there is no network here, so it is done at once and only logged.

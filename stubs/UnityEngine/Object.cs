@@ -35,7 +35,12 @@ namespace UnityEngine
 			if (obj) EngineLoop.ScheduleDestroy(obj, Time.time + t);
 		}
 
-		public static void DontDestroyOnLoad(Object obj) { }
+		// the object's root survives the loading of a level
+		public static void DontDestroyOnLoad(Object obj)
+		{
+			GameObject g = obj is GameObject ? (GameObject)obj : ((Component)obj).gameObject;
+			g.transform.root.gameObject.persistent = true;
+		}
 
 		public static Object Instantiate(Object original) { return Clone.Of(original); }
 
@@ -58,6 +63,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
+		internal bool persistent;
 		Transform tr;
 
 		public string tag = "Untagged";

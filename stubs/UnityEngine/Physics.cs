@@ -523,13 +523,14 @@ namespace UnityEngine
 			return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / l);
 		}
 
-		// slab test in the box's own space
+		// slab test in the box's own space; a ray from inside does not see the box, as in Unity
 		internal static bool RayBox(Vector3 o, Vector3 d, Vector3 h, out float t, out Vector3 n)
 		{
 			float tmin = 0, tmax = float.MaxValue;
 			n = Vector3.zero;
 			Vector3 nmin = Vector3.zero;
-			bool inside = true;
+			t = 0;
+			if (Mathf.Abs(o.x) <= h.x && Mathf.Abs(o.y) <= h.y && Mathf.Abs(o.z) <= h.z) return false;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Mathf.Abs(d[i]) < 1e-8f)
@@ -541,12 +542,12 @@ namespace UnityEngine
 				Vector3 axis = Vector3.zero;
 				axis[i] = -Mathf.Sign(d[i]);
 				if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-				if (t1 > tmin) { tmin = t1; nmin = axis; inside = false; }
+				if (t1 > tmin) { tmin = t1; nmin = axis; }
 				if (t2 < tmax) tmax = t2;
 				if (tmin > tmax) { t = 0; return false; }
 			}
 			t = tmin;
-			n = inside ? -d : nmin;
+			n = nmin;
 			return true;
 		}
 
@@ -555,7 +556,7 @@ namespace UnityEngine
 			Vector3 m = o - c;
 			float b = Vector3.Dot(m, d), cc = Vector3.Dot(m, m) - r * r;
 			t = 0;
-			if (cc <= 0) return true;
+			if (cc <= 0) return false;
 			float disc = b * b - cc;
 			if (b > 0 || disc < 0) return false;
 			t = -b - Mathf.Sqrt(disc);
@@ -566,6 +567,8 @@ namespace UnityEngine
 		{
 			bool found = false;
 			t = float.MaxValue;
+			n = Vector3.zero;
+			if ((o - ClosestOnSegment(a, b, o)).magnitude <= r) return false;
 			float ts;
 			if (RaySphere(o, d, a, r, out ts) && ts < t) { t = ts; found = true; }
 			if (RaySphere(o, d, b, r, out ts) && ts < t) { t = ts; found = true; }
@@ -585,7 +588,6 @@ namespace UnityEngine
 					if (along >= 0 && along <= len && tc < t && (-qb + Mathf.Sqrt(disc)) >= 0) { t = tc; found = true; }
 				}
 			}
-			n = Vector3.zero;
 			if (!found) return false;
 			Vector3 p = o + d * t;
 			n = (p - ClosestOnSegment(a, b, p)).normalized;

@@ -137,11 +137,20 @@ namespace UnityEngine
 			Time.BeginFrame(dt);
 			if (pendingLevel != null)
 			{
-				string level = pendingLevel;
-				pendingLevel = null;
-				Application.loadedLevelName = level;
-				if (LevelBuilder != null) LoadScene(() => LevelBuilder(level));
-				pendingOperation.done = true;
+				// a level takes half a second to load
+				pendingOperation.loaded += dt / 0.5f;
+				if (pendingOperation.loaded >= 1)
+				{
+					string level = pendingLevel;
+					pendingLevel = null;
+					Application.loadedLevelName = level;
+					foreach (GameObject g in objects.ToArray())
+					{
+						if (g.transform.parent == null && !g.persistent) g.DestroyNow();
+					}
+					if (LevelBuilder != null) LoadScene(() => LevelBuilder(level));
+					pendingOperation.done = true;
+				}
 			}
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{

@@ -11,6 +11,7 @@ public class LevelRoot : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	// sent by the Interface before a new level loads: the previous level's content goes
