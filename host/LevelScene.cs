@@ -10,6 +10,7 @@ namespace Host
 	{
 		const float Roof = 3.85f;
 		const int PoolSize = 24;
+		const int IgnoreRaycast = 2;	// the layer rays pass through: the player and the shots
 
 		// the roof's block: x -4..4, z -3..3
 		static readonly Vector3 RoofSize = new Vector3(8, Roof, 6);
@@ -159,7 +160,18 @@ namespace Host
 			cam.AddComponent<AS2_CameraManager>();
 			cam.AddComponent<FollowCharacter>();
 			CameraShakeManager shakes = cam.AddComponent<CameraShakeManager>();
-			shakes.shakes = new CameraShakeManager.Shake[0];
+			// duration, noise, smooth time of each shake
+			List<CameraShakeManager.Shake> list = new List<CameraShakeManager.Shake>();
+			foreach (CameraShakeManager.ShakeType type in System.Enum.GetValues(typeof(CameraShakeManager.ShakeType)))
+			{
+				CameraShakeManager.Shake shake = new CameraShakeManager.Shake();
+				shake.type = type;
+				bool big = type.ToString().Contains("Explosion") || type.ToString().Contains("Big");
+				shake.data = big ? new FollowCharacter.ShakeData(0.4f, 0.25f, 0.05f) : new FollowCharacter.ShakeData(0.15f, 0.05f, 0.03f);
+				list.Add(shake);
+			}
+			shakes.shakes = list.ToArray();
+			shakes.relativeShakesRadius = 10;
 			AS2_SoundsManager sounds = cam.AddComponent<AS2_SoundsManager>();
 			sounds.bonusMoney = Clip("bonusMoney");
 			sounds.bonusEnergy = Clip("bonusEnergy");
@@ -239,6 +251,7 @@ namespace Host
 		static GameObject Player()
 		{
 			GameObject p = New("Player", level, new Vector3(0, Roof, 0), "Player");
+			p.layer = IgnoreRaycast;
 			Character c = p.AddComponent<Character>();
 			c.characterClass = Character.CharacterClasses.Player;
 			CharacterController cc = p.AddComponent<CharacterController>();
@@ -325,6 +338,7 @@ namespace Host
 			for (int i = 0; i < 8; i++)
 			{
 				GameObject p = New(prefix + "Projectile" + (i + 1), w, new Vector3(0, 0, 0.5f));
+				p.layer = IgnoreRaycast;
 				Mesh("Ammo", p);
 				Rigidbody rb = p.AddComponent<Rigidbody>();
 				rb.isKinematic = true;
