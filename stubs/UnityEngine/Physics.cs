@@ -319,9 +319,11 @@ namespace UnityEngine
 		static HashSet<long> touching = new HashSet<long>();
 		static HashSet<long> triggering = new HashSet<long>();
 		static readonly Dictionary<Collider, int> ids = new Dictionary<Collider, int>();
+		internal static readonly List<Collider> colliders = new List<Collider>();
 
 		internal static void Reset()
 		{
+			colliders.Clear();
 			gravity = new Vector3(0, -9.81f, 0);
 			ignored.Clear();
 			touching.Clear();
@@ -354,17 +356,8 @@ namespace UnityEngine
 
 		internal static List<Collider> All()
 		{
-			List<Collider> list = new List<Collider>();
-			foreach (GameObject g in EngineLoop.objects)
-			{
-				if (!g.activeInHierarchy) continue;
-				foreach (Component c in g.components)
-				{
-					Collider col = c as Collider;
-					if (col != null && col.Live) list.Add(col);
-				}
-			}
-			return list;
+			colliders.RemoveAll(c => c.destroyed);
+			return colliders.FindAll(c => c.Live);
 		}
 
 		// what nothing moves: solid colliders on no rigidbody, not controllers
@@ -417,14 +410,16 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody rb in EngineLoop.FindAll<Rigidbody>()) rb.Integrate(dt);
 			List<Collider> all = All();
+			Bounds[] bounds = all.ConvertAll(c => c.WorldBounds()).ToArray();
+			bool[] moves = all.ConvertAll(Moves).ToArray();
 			HashSet<long> nowTouching = new HashSet<long>(), nowTriggering = new HashSet<long>();
 			for (int i = 0; i < all.Count; i++)
 			{
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (a.gameObject == b.gameObject || !a.Live || !b.Live || !Moves(a) && !Moves(b) || Ignored(a, b)) continue;
-					if (!a.Overlaps(b)) continue;
+					if (!moves[i] && !moves[j] || !bounds[i].Intersects(bounds[j]) || a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform)) continue;
+					if (!a.Live || !b.Live || Ignored(a, b) || !a.Overlaps(b)) continue;
 					long key = Pair(a, b);
 					if (a.isTrigger || b.isTrigger)
 					{

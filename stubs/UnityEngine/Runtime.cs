@@ -59,6 +59,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
+			if (c is Collider) Physics.colliders.Add((Collider)c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
 			behaviours.Add(mb);

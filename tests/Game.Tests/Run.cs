@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using Host;
 using pumpkin.display;
 using UnityEngine;
@@ -56,6 +57,37 @@ namespace Game.Tests
 		public T Find<T>(string tag) where T : Component
 		{
 			return GameObject.FindGameObjectWithTag(tag).GetComponent<T>();
+		}
+
+		// a shot at the zombie nearest the player on screen, aimed a little under its screen point (its head):
+		// false when no zombie shows
+		public bool ShootNearestZombie()
+		{
+			string screen = Screen;
+			Match player = Regex.Match(screen, @"character Player Player at (-?\d+) (-?\d+)");
+			float px = player.Success ? float.Parse(player.Groups[1].Value) : 400, py = player.Success ? float.Parse(player.Groups[2].Value) : 300;
+			float best = float.MaxValue, bx = 0, by = 0;
+			foreach (Match m in Regex.Matches(screen, @"character Enemy_\d+ \w+ at (-?\d+) (-?\d+) health (\d+)"))
+			{
+				float x = float.Parse(m.Groups[1].Value), y = float.Parse(m.Groups[2].Value);
+				if (m.Groups[3].Value == "0" || x < 0 || x > 800 || y < 0 || y > 600) continue;
+				float d = Math.Abs(x - px) + Math.Abs(y - py);
+				if (d < best) { best = d; bx = x; by = y + 15; }
+			}
+			if (best == float.MaxValue) return false;
+			Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", bx, by), "down", "up");
+			return true;
+		}
+
+		// shoots the nearest zombie again and again while the in-game page is up, for at most seconds of game time
+		public void Fight(float seconds)
+		{
+			AS2_Interface ui = Find<AS2_Interface>("Interface");
+			float end = TimeManager.Instance.MasterSource.TotalTime + seconds;
+			while (ui.State == AS2_Interface.IngamePage && TimeManager.Instance.MasterSource.TotalTime < end)
+			{
+				if (!ShootNearestZombie()) Do("wait 0.1");
+			}
 		}
 
 		// the host again, on the same saved progress
