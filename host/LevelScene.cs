@@ -10,7 +10,7 @@ namespace Host
 	{
 		const float Roof = 3.85f;
 		const int PoolSize = 24;
-		const int IgnoreRaycast = 2;	// the layer rays pass through: the player and the shots
+		const int IgnoreRaycast = 2;	// the layer rays pass through: the player and the shots, which do not meet each other
 
 		// the roof's block: x -4..4, z -3..3
 		static readonly Vector3 RoofSize = new Vector3(8, Roof, 6);
@@ -117,6 +117,7 @@ namespace Host
 		public static void Build(string name, GameObject root)
 		{
 			level = New(name, root);
+			Physics.IgnoreLayerCollision(IgnoreRaycast, IgnoreRaycast);
 			Geometry();
 			GameObject player = Player();
 			Camera(player);
@@ -248,6 +249,15 @@ namespace Host
 			Path(g, spine + "/Bip01 Neck/Bip01 R Clavicle/Bip01 R UpperArm/Bip01 R Forearm/Bip01 R Hand");
 		}
 
+		static void Face(GameObject g)
+		{
+			FacialExpressions_Behaviour face = g.AddComponent<FacialExpressions_Behaviour>();
+			face.node_head = "Bip01 Head";
+			face.face_normal = Mat("face_normal");
+			face.face_sad = Mat("face_sad");
+			face.face_angry = Mat("face_angry");
+		}
+
 		static GameObject Player()
 		{
 			GameObject p = New("Player", level, new Vector3(0, Roof, 0), "Player");
@@ -265,6 +275,7 @@ namespace Host
 			BaseAnimations anims = p.AddComponent<BaseAnimations>();
 			anims.playerAnimation = Animations(gfx, "Idle", "Run", "RunFast", "RunExplosive", "RunBurning", "Climb");
 			anims.headTr = Path(p, "player_AS/Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 Head");
+			Face(p);
 			p.AddComponent<PlayerKinematics>();
 			PlayerInputs inputs = p.AddComponent<PlayerInputs>();
 			inputs.angularVelocity = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
@@ -315,10 +326,11 @@ namespace Host
 				Weapon(wm, d.weaponType);
 			}
 			manager.weaponDatas = datas.ToArray();
+			// the crates' weapons: six common ones, then the two rare ones (BonusManager's slots 2..9)
 			manager.bonusWeapons = new[] {
-				WeaponsManager.WeaponTypes.Shotgun, WeaponsManager.WeaponTypes.Uzi, WeaponsManager.WeaponTypes.Bazooka,
-				WeaponsManager.WeaponTypes.Grenades, WeaponsManager.WeaponTypes.Mines, WeaponsManager.WeaponTypes.Molotov,
-				WeaponsManager.WeaponTypes.Flamethrower, WeaponsManager.WeaponTypes.AlienBlaster };
+				WeaponsManager.WeaponTypes.Bazooka, WeaponsManager.WeaponTypes.Shotgun, WeaponsManager.WeaponTypes.Grenades,
+				WeaponsManager.WeaponTypes.Mines, WeaponsManager.WeaponTypes.Molotov, WeaponsManager.WeaponTypes.Flamethrower,
+				WeaponsManager.WeaponTypes.FrostCannon, WeaponsManager.WeaponTypes.AlienBlaster };
 		}
 
 		static void Weapon(GameObject manager, WeaponsManager.WeaponTypes type)
@@ -433,6 +445,7 @@ namespace Host
 			BaseAnimations anims = n.AddComponent<BaseAnimations>();
 			anims.playerAnimation = Animations(gfx, "Idle", "Run", "RunFast", "RunExplosive", "RunBurning", "Climb");
 			anims.headTr = Path(n, "zombie_01/Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 Head");
+			Face(n);
 			n.AddComponent<PlayerKinematics>();
 			n.AddComponent<PlayerCombatLogic>();
 			n.AddComponent<HealthManager>();

@@ -245,7 +245,7 @@ namespace UnityEngine
 			grounded = false;
 			foreach (Collider other in Physics.Solids())
 			{
-				if (other == this || Physics.Ignored(this, other)) continue;
+				if (other.transform.IsChildOf(transform) || Physics.Ignored(this, other)) continue;
 				Vector3 push;
 				if (!Penetration(other, out push)) continue;
 				transform.position += push;
@@ -320,10 +320,12 @@ namespace UnityEngine
 		static HashSet<long> triggering = new HashSet<long>();
 		static readonly Dictionary<Collider, int> ids = new Dictionary<Collider, int>();
 		internal static readonly List<Collider> colliders = new List<Collider>();
+		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
 
 		internal static void Reset()
 		{
 			colliders.Clear();
+			ignoredLayers.Clear();
 			gravity = new Vector3(0, -9.81f, 0);
 			ignored.Clear();
 			touching.Clear();
@@ -352,7 +354,17 @@ namespace UnityEngine
 			else ignored.Remove(Pair(a, b));
 		}
 
-		internal static bool Ignored(Collider a, Collider b) { return ignored.Contains(Pair(a, b)); }
+		// the project's layer collision matrix
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			ignoredLayers.Add(Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2));
+		}
+
+		internal static bool Ignored(Collider a, Collider b)
+		{
+			int la = a.gameObject.layer, lb = b.gameObject.layer;
+			return ignored.Contains(Pair(a, b)) || ignoredLayers.Contains(Mathf.Min(la, lb) * 32 + Mathf.Max(la, lb));
+		}
 
 		internal static List<Collider> All()
 		{
@@ -360,10 +372,10 @@ namespace UnityEngine
 			return colliders.FindAll(c => c.Live);
 		}
 
-		// what nothing moves: solid colliders on no rigidbody, not controllers
+		// what a controller runs into: the solid colliders but the controllers
 		internal static List<Collider> Solids()
 		{
-			return All().FindAll(c => !c.isTrigger && !(c is CharacterController) && c.GetComponent<Rigidbody>() == null);
+			return All().FindAll(c => !c.isTrigger && !(c is CharacterController));
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance)
@@ -405,6 +417,12 @@ namespace UnityEngine
 
 		static bool Moves(Collider c) { return c is CharacterController || c.GetComponent<Rigidbody>() != null; }
 
+		static bool Dynamic(Collider c)
+		{
+			Rigidbody rb = c.GetComponent<Rigidbody>();
+			return rb != null && !rb.isKinematic;
+		}
+
 		// One fixed step: rigidbodies move and leave the solids they hit; then trigger and collision messages.
 		internal static void Step(float dt)
 		{
@@ -431,22 +449,19 @@ namespace UnityEngine
 						}
 						continue;
 					}
+					if (!Dynamic(a) && !Dynamic(b)) continue;
 					nowTouching.Add(key);
 					Rigidbody ra = a.GetComponent<Rigidbody>(), rbb = b.GetComponent<Rigidbody>();
-					Collider body = ra != null && !ra.isKinematic ? a : rbb != null && !rbb.isKinematic ? b : null;
-					if (body == null || !(body == a ? !Moves(b) : !Moves(a))) { }
-					else
+					// a moving body leaves what does not move
+					Collider body = Dynamic(a) ? a : b, solid = body == a ? b : a;
+					Vector3 push;
+					if (!Dynamic(solid) && body.Penetration(solid, out push))
 					{
-						Collider solid = body == a ? b : a;
-						Vector3 push;
-						if (body.Penetration(solid, out push))
-						{
-							Rigidbody r = body.GetComponent<Rigidbody>();
-							r.transform.position += push;
-							Vector3 n = push.normalized;
-							float into = Vector3.Dot(r.velocity, n);
-							if (into < 0 && touching.Contains(key)) r.velocity -= n * into;
-						}
+						Rigidbody r = body.GetComponent<Rigidbody>();
+						r.transform.position += push;
+						Vector3 n = push.normalized;
+						float into = Vector3.Dot(r.velocity, n);
+						if (into < 0 && touching.Contains(key)) r.velocity -= n * into;
 					}
 					if (!touching.Contains(key))
 					{
