@@ -28,10 +28,7 @@ namespace UnityEngine
 			{
 				if (c.owner == this) c.done = true;
 			}
-		}
-
-		public static void print(object message) { Debug.Log(message); }
-	}
+		}	}
 
 	public class YieldInstruction { }
 

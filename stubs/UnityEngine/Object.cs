@@ -266,8 +266,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
@@ -286,8 +284,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 
 		internal override void DestroyNow()
 		{
@@ -354,8 +350,6 @@ namespace UnityEngine
 		public Camera camera { get { return gameObjectRef.camera; } }
 		public Animation animation { get { return gameObjectRef.animation; } }
 		public AudioSource audio { get { return gameObjectRef.audio; } }
-		public ParticleSystem particleSystem { get { return gameObjectRef.particleSystem; } }
-		public Light light { get { return gameObjectRef.light; } }
 
 		internal override void DestroyNow()
 		{
@@ -475,7 +469,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
 
@@ -487,15 +480,10 @@ namespace UnityEngine
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-
 		public void RotateAroundLocal(Vector3 axis, float radians)
 		{
 			localRotation = localRotation * Quaternion.AngleAxis(radians * Mathf.Rad2Deg, axis);
-		}
-
-		public void Translate(Vector3 d) { position += rotation * d; }
-	}
+		}	}
 
 	public class Behaviour : Component
 	{
@@ -528,10 +516,6 @@ namespace UnityEngine
 	}
 
 	public sealed class ExecuteInEditMode : Attribute { }
-
-	public sealed class SerializeField : Attribute { }
-
-	public sealed class HideInInspector : Attribute { }
 
 	// Message delivery by name to the MonoBehaviours of one object, as Unity's SendMessage does.
 	internal static class Messages

@@ -23,14 +23,6 @@ namespace UnityEngine
 
 		public Material(Shader shader) { this.shader = shader; }
 
-		public Material(Material source)
-		{
-			name = source.name;
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
-		}
-
 		public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
 	}
 
@@ -92,7 +84,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f;
 
 		public static Camera main
 		{

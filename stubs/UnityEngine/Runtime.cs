@@ -289,7 +289,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mousePressed; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseReleased; }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 
 		public static float GetAxisRaw(string axis)
 		{
@@ -386,8 +385,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-
 		public static void DeleteAll()
 		{
 			values.Clear();
@@ -398,10 +395,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 	}
 }

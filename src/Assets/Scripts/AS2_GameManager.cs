@@ -142,6 +142,12 @@ public class AS2_GameManager : MonoBehaviour
 		interfaceObj.SendMessage("UpdateScore", score);
 	}
 
+	// the level is left (the reward page, or quit from the pause popup): no reward is due any more
+	void OnExitGame()
+	{
+		rewardTime = -1;
+	}
+
 	void OnStartFinalScene()
 	{
 		gameState = GameStates.endLevelPlayerWins;

@@ -21,6 +21,7 @@ public class InterpolatedTimeEffects : MonoBehaviour
 
 	protected Queue<InterpEffect> effects = new Queue<InterpEffect>();
 	protected float effectTime;
+	protected float lastRealTime;
 
 	public void AddInterpEffect(float duration, float from, float to)
 	{
@@ -35,12 +36,14 @@ public class InterpolatedTimeEffects : MonoBehaviour
 
 	void Update()
 	{
+		float frameTime = Time.realtimeSinceStartup - lastRealTime;
+		lastRealTime = Time.realtimeSinceStartup;
 		if (effects.Count == 0 || TimeManager.Instance.MasterSource.IsPaused)
 			return;
 
-		// counted in Unity's frame time: the effects are not slowed by the multiplier they drive
+		// counted in real time: the effects are not slowed by the multiplier they drive
 		InterpEffect effect = effects.Peek();
-		effectTime += Time.deltaTime;
+		effectTime += frameTime;
 		TimeManager.Instance.MasterSource.TimeMultiplier = Mathf.Lerp(effect.from, effect.to, effect.duration > 0f ? effectTime / effect.duration : 1f);
 		if (effectTime >= effect.duration)
 		{

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DALTETEC.Core.Timeflow;
 
-// The game's clock (on GameManagers): its master time source advances once a frame from Unity's frame time;
+// The game's clock (on GameManagers): its master time source advances once a frame with the frame's real time;
 // the game hears OnPause and OnResume when it stops and goes on.
 public class TimeManager : MonoBehaviour
 {
@@ -9,6 +9,7 @@ public class TimeManager : MonoBehaviour
 
 	protected TimeSource masterSource = new TimeSource();
 	protected bool wasPaused;
+	protected float lastRealTime = -1f;
 
 	public static TimeManager Instance { get { return instance; } }
 
@@ -21,7 +22,11 @@ public class TimeManager : MonoBehaviour
 
 	void Update()
 	{
-		masterSource.Update(Time.deltaTime);
+		// the game's time runs on the player's real time; Unity's own clock (physics, animations) follows it
+		float now = Time.realtimeSinceStartup;
+		masterSource.Update(lastRealTime < 0f ? Time.deltaTime : now - lastRealTime);
+		lastRealTime = now;
+		Time.timeScale = masterSource.IsPaused ? 0f : masterSource.TimeMultiplier;
 		if (masterSource.IsPaused != wasPaused)
 		{
 			wasPaused = masterSource.IsPaused;

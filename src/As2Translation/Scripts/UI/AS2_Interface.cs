@@ -308,7 +308,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 
 		mcPopupTutorialAnim = mcIngame.getChildByName<MovieClip>("mcPopupTutorialAnim");
 		mcPopupTutorial = mcPopupTutorialAnim.getChildByName<MovieClip>("mcPopupTutorial");
-		mcPopupTutorial.visible = false;
+		mcPopupTutorialAnim.visible = false;
 		
 		btPlayTutorial = mcPopupTutorial.getChildByName<MovieClip>("btPlayTutorial");
 		SetupButton(btPlayTutorial, OnBtPopupRelease);
