@@ -66,10 +66,13 @@ namespace Host
 			return clips;
 		}
 
+		// a material with its own (blank) texture, both named after it
 		static Material Mat(string name)
 		{
 			Material m = new Material(Shader.Find("Diffuse"));
 			m.name = name;
+			m.mainTexture = new Texture();
+			m.mainTexture.name = name;
 			return m;
 		}
 
@@ -143,8 +146,9 @@ namespace Host
 			GameObject ground = New("Ground", level);
 			ground.AddComponent<Ground>();
 			Box(ground, new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
-			ground.AddComponent<GrenadeGroundTrigger>();
-			Box(New("GrenadeGroundTrigger", ground), new Vector3(0, 0.1f, 0), new Vector3(60, 0.2f, 60), true).gameObject.AddComponent<GrenadeGroundTrigger>();
+			// where thrown things bounce: the ground and the roof
+			Box(New("GrenadeCollider", ground), new Vector3(0, 0.1f, 0), new Vector3(60, 0.2f, 60), true).gameObject.AddComponent<GrenadeGroundTrigger>();
+			Box(New("GrenadeCollider", platform), new Vector3(0, Roof + 0.1f, 0), new Vector3(RoofSize.x, 0.2f, RoofSize.z), true).gameObject.AddComponent<GrenadeGroundTrigger>();
 
 			Box(New("Wall_left", level, new Vector3(-16, 0, 0), "Wall_left"), new Vector3(0, 2, 0), new Vector3(1, 4, 40));
 			Box(New("Wall_right", level, new Vector3(16, 0, 0), "Wall_right"), new Vector3(0, 2, 0), new Vector3(1, 4, 40));
@@ -397,9 +401,9 @@ namespace Host
 			// the five sides the zombies come from, each with the targets at the foot of the wall it climbs
 			// (a target stands inside the block, its forward into it, so that a zombie touches the wall first)
 			npcs.WSpawner = New("WSpawner", manager, new Vector3(-9, 0, 0)).transform;
-			npcs.SWSpawner = New("SWSpawner", manager, new Vector3(-7, 0, -6)).transform;
+			npcs.SWSpawner = New("SWSpawner", manager, new Vector3(-8, 0, -7)).transform;
 			npcs.SSpawner = New("SSpawner", manager, new Vector3(0, 0, -8)).transform;
-			npcs.SESpawner = New("SESpawner", manager, new Vector3(7, 0, -6)).transform;
+			npcs.SESpawner = New("SESpawner", manager, new Vector3(8, 0, -7)).transform;
 			npcs.ESpawner = New("ESpawner", manager, new Vector3(9, 0, 0)).transform;
 			npcs.WTargets = Targets(manager, "W", new Vector3(-3, 0, 0), Vector3.right, Vector3.forward, 3);
 			npcs.ETargets = Targets(manager, "E", new Vector3(3, 0, 0), Vector3.left, Vector3.forward, 3);
@@ -473,7 +477,8 @@ namespace Host
 			Particles("fire", c.burnFX.gameObject);
 			Particles("smoke", c.burnFX.gameObject);
 			c.burnFX.gameObject.SetActive(false);
-			c.bossBombGfx = Mesh("BossBombGfx", gfx);
+			// only the boss holds a bomb to throw
+			if (tag == "BossJailer") c.bossBombGfx = Mesh("BossBombGfx", gfx);
 		}
 
 		static void Managers(bool teleports)
@@ -545,10 +550,10 @@ namespace Host
 				cube.flamesFx = Particles("Flames", f);
 				cube.cubeMdl = Mesh("CubeMdl", f);
 				ObjectSounds(f);
-				Box(New("FrozenCube_shootable", f, new Vector3(0, 0.6f, 0)), Vector3.zero, new Vector3(0.9f, 1.4f, 0.9f), true);
 			}
 
-			GameObject bombs = New("BossBombsManager", level);
+			// the boss's bombs wait out of the way until thrown
+			GameObject bombs = New("BossBombsManager", level, new Vector3(0, -20, 0));
 			bombs.AddComponent<BossBombsManager>();
 			for (int i = 0; i < 3; i++)
 			{

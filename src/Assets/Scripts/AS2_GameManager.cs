@@ -142,10 +142,11 @@ public class AS2_GameManager : MonoBehaviour
 		interfaceObj.SendMessage("UpdateScore", score);
 	}
 
-	// the level is left (the reward page, or quit from the pause popup): no reward is due any more
+	// the level is left (the reward page, or quit from the pause popup): the game is back at its start, no reward is due
 	void OnExitGame()
 	{
 		rewardTime = -1;
+		gameState = GameStates.Start;
 	}
 
 	void OnStartFinalScene()

@@ -34,13 +34,14 @@ public class CharacterSetupper {
 	public void Setup(GameObject character) {
 		// the index lists may be shared by the instances of a class and built for another level's list, hence the last modulo
 		Material skin = skinMaterials[skinIndices[instancesSkinIndex % skinIndices.Count] % skinMaterials.Count];
+		// the renderer keeps its own material (SkinDamageFx flashes it): it takes the chosen one's texture
 		foreach (Renderer r in nodes.GetSkinRenderers(character)) {
-			r.material = skin;
+			r.material.mainTexture = skin.mainTexture;
 		}
 
 		Material cloth = clothMaterials[clothIndices[instancesSkinIndex % clothIndices.Count] % clothMaterials.Count];
 		foreach (Renderer r in nodes.GetClothRenderers(character)) {
-			r.material = cloth;
+			r.material.mainTexture = cloth.mainTexture;
 		}
 
 		Transform head = nodes.GetHead(character);

@@ -82,7 +82,6 @@ public class WeaponsManager : MonoBehaviour
 		currentWeapon.BroadcastMessage("OnAttachedToPlayer", SendMessageOptions.DontRequireReceiver);
 		currentWeapon.BroadcastMessage("ScaleWeaponBasedOnLevel", level, SendMessageOptions.DontRequireReceiver);
 		interfaceObj.SendMessage("SwapInterfaceWeapon");
-		interfaceObj.SendMessage("UpdateInterfaceAmmo", ammo);
 	}
 
 	protected void Select(WeaponTypes type)
