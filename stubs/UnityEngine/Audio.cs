@@ -24,7 +24,6 @@ namespace UnityEngine
 		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 		public float time;
 		bool playing;
-		readonly List<float> oneShots = new List<float>();
 
 		public bool isPlaying { get { return playing; } }
 
@@ -39,30 +38,16 @@ namespace UnityEngine
 			played.Add(clip.name);
 		}
 
-		public void PlayOneShot(AudioClip c)
-		{
-			if (c == null) return;
-			oneShots.Add(c.length);
-			played.Add(c.name);
-		}
-
 		public void Stop()
 		{
 			playing = false;
 			time = 0;
 		}
 
-		public void Pause() { playing = false; }
-
 		internal static void StepAll(float dt)
 		{
 			foreach (AudioSource s in EngineLoop.FindAll<AudioSource>())
 			{
-				for (int i = s.oneShots.Count - 1; i >= 0; i--)
-				{
-					s.oneShots[i] -= dt;
-					if (s.oneShots[i] <= 0) s.oneShots.RemoveAt(i);
-				}
 				if (!s.playing || s.clip == null) continue;
 				s.time += dt;
 				if (s.time < s.clip.length) continue;
