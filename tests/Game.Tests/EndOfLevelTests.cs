@@ -17,6 +17,7 @@ namespace Game.Tests
 		// a returning player (not the first time, the area-51 popup seen) with these saved prefs, playing the first map at Easy
 		static Run Playing(params string[] prefs)
 		{
+			UnityEngine.Random.seed = 1;
 			Run run = Run.Returning(new[] { "ft 1", "ftpa51 1" }.Concat(prefs).ToArray());
 			run.Do("wait 1", "click btPlaySP", "wait 1", "click btPlayShop", "wait 3");
 			Assert.Equal(AS2_GameManager.GameStates.Running, run.Find<AS2_GameManager>("GameManagers").GameState);

@@ -19,6 +19,8 @@ namespace Game.Tests
 		// a returning player (with this saved progress) who pressed Play in the shop; back when play has begun
 		static Run InLevel(params string[] prefs)
 		{
+			// the waves' random draws repeat from run to run
+			UnityEngine.Random.seed = 1;
 			Run run = Run.Returning(new[] { "ft 1", "ftpa51 1" }.Concat(prefs).ToArray());
 			run.Do("wait 1", "click btPlaySP", "wait 1", "click btPlayShop");
 			Assert.True(Until(run, () => Game(run).StartGameplayTime > 0, 2));

@@ -18,6 +18,7 @@ namespace Game.Tests
 		// a returning player in the first level, the zombies on their way
 		static Run Playing()
 		{
+			UnityEngine.Random.seed = 1;
 			Run run = Run.Returning("ft 1", "ftpa51 1");
 			run.Do("wait 1", "click btPlaySP", "wait 1", "click btPlayShop", "wait 3");
 			return run;
