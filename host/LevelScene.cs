@@ -3,6 +3,7 @@
 // and wall targets, and the managers the level's scripts look up. Placeholder art; the values are scene data.
 using System.Collections.Generic;
 using UnityEngine;
+using static Host.Scenes;
 
 namespace Host
 {
@@ -16,20 +17,6 @@ namespace Host
 		static readonly Vector3 RoofSize = new Vector3(8, Roof, 6);
 
 		static GameObject level;
-
-		static GameObject New(string name, GameObject parent, Vector3 localPosition, string tag = "Untagged")
-		{
-			GameObject g = new GameObject(name);
-			g.tag = tag;
-			if (parent != null) g.transform.parent = parent.transform;
-			g.transform.localPosition = localPosition;
-			return g;
-		}
-
-		static GameObject New(string name, GameObject parent, string tag = "Untagged")
-		{
-			return New(name, parent, Vector3.zero, tag);
-		}
 
 		// a chain of empty nodes, "a/b/c"; the last one
 		static Transform Path(GameObject parent, string path)
@@ -50,20 +37,6 @@ namespace Host
 			b.size = size;
 			b.isTrigger = trigger;
 			return b;
-		}
-
-		static AudioClip Clip(string name)
-		{
-			AudioClip c = new AudioClip();
-			c.name = name;
-			return c;
-		}
-
-		static AudioClip[] Clips(string name, int count)
-		{
-			AudioClip[] clips = new AudioClip[count];
-			for (int i = 0; i < count; i++) clips[i] = Clip(name + (i + 1));
-			return clips;
 		}
 
 		// a material with its own (blank) texture, both named after it

@@ -9,31 +9,30 @@ namespace Host
 	{
 		static GameObject prefabs;
 
-		// an object under parent (or at the root), with a tag
-		static GameObject New(string name, GameObject parent, string tag = "Untagged")
+		// an object at localPosition under parent (or at the root), with a tag
+		internal static GameObject New(string name, GameObject parent, Vector3 localPosition, string tag = "Untagged")
 		{
 			GameObject g = new GameObject(name);
 			g.tag = tag;
 			if (parent != null) g.transform.parent = parent.transform;
-			return g;
-		}
-
-		static GameObject New(string name, GameObject parent, Vector3 localPosition, string tag = "Untagged")
-		{
-			GameObject g = New(name, parent, tag);
 			g.transform.localPosition = localPosition;
 			return g;
 		}
 
+		internal static GameObject New(string name, GameObject parent, string tag = "Untagged")
+		{
+			return New(name, parent, Vector3.zero, tag);
+		}
+
 		// a placeholder sound, named after what it is
-		static AudioClip Clip(string name)
+		internal static AudioClip Clip(string name)
 		{
 			AudioClip c = new AudioClip();
 			c.name = name;
 			return c;
 		}
 
-		static AudioClip[] Clips(string name, int count)
+		internal static AudioClip[] Clips(string name, int count)
 		{
 			AudioClip[] clips = new AudioClip[count];
 			for (int i = 0; i < count; i++) clips[i] = Clip(name + (i + 1));

@@ -152,15 +152,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && c.GetType().Name == type) return c;
-			}
-			return null;
-		}
-
 		public T GetComponentInChildren<T>() where T : Component
 		{
 			foreach (GameObject g in Hierarchy(true))
@@ -323,7 +314,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return gameObjectRef.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObjectRef.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObjectRef.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObjectRef.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
@@ -443,7 +433,6 @@ namespace UnityEngine
 			set { localRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale
