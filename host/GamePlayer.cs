@@ -1,7 +1,9 @@
 // The player: the game's scenes, its frames and the input lines of the README.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using pumpkin.display;
 using UnityEngine;
 
@@ -97,7 +99,8 @@ namespace Host
 			get { return MovieClipOverlayCameraBehaviour.instance.stage; }
 		}
 
-		// What is on screen: the visible stage tree, then each active character with its screen point and health.
+		// What is on screen: the visible stage tree, each active character with its screen point and health, each active
+		// gem and bonus crate with its screen point, then the clips playing now.
 		public string Screen()
 		{
 			StringWriter w = new StringWriter();
@@ -106,15 +109,26 @@ namespace Host
 			foreach (Character c in EngineLoop.FindAll<Character>())
 			{
 				HealthManager health = c.GetComponent<HealthManager>();
-				string at = "";
-				if (camera != null)
-				{
-					Vector3 p = camera.WorldToScreenPoint(c.transform.position);
-					at = string.Format(CultureInfo.InvariantCulture, " at {0:F0} {1:F0}", p.x, p.y);
-				}
-				w.WriteLine(string.Format(CultureInfo.InvariantCulture, "character {0} {1}{2} health {3:F0}", c.name, c.characterClass, at, health == null ? 0 : health.HealthValue));
+				w.WriteLine(string.Format(CultureInfo.InvariantCulture, "character {0} {1}{2} health {3:F0}", c.name, c.characterClass, At(camera, c.transform), health == null ? 0 : health.HealthValue));
 			}
+			foreach (Gem g in EngineLoop.FindAll<Gem>())
+			{
+				if (g.IsActive) w.WriteLine("gem " + g.name + At(camera, g.transform));
+			}
+			foreach (Bonus b in EngineLoop.FindAll<Bonus>())
+			{
+				if (b.IsActive) w.WriteLine("crate " + b.name + At(camera, b.transform));
+			}
+			List<string> sounds = EngineLoop.FindAll<AudioSource>().Where(s => s.enabled && s.isPlaying && s.clip != null).Select(s => s.clip.name).Distinct().ToList();
+			w.WriteLine("sounds: " + (sounds.Count == 0 ? "none" : string.Join(", ", sounds)));
 			return w.ToString();
+		}
+
+		static string At(Camera camera, Transform t)
+		{
+			if (camera == null) return "";
+			Vector3 p = camera.WorldToScreenPoint(t.position);
+			return string.Format(CultureInfo.InvariantCulture, " at {0:F0} {1:F0}", p.x, p.y);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for uniSWF (pumpkin.display): the display tree of the Flash UI, its timelines and the overlay camera that
 // holds the stage; written from the game's calls. The SWF art is missing: a symbol is a blank clip, a child asked
-// for by name is added blank the first time, and a clip numbers its frame labels in the order they are first named.
+// for by name is added blank the first time (but for the few that the art lacks and the game tests for null), and a
+// clip numbers its frame labels in the order they are first named.
 using System.Collections.Generic;
 using pumpkin.events;
 using pumpkin.text;
@@ -33,8 +34,12 @@ namespace pumpkin.display
 		internal readonly List<DisplayObject> children = new List<DisplayObject>();
 		public bool mouseChildrenEnabled = true;
 
+		// "clip/child": the children that the art lacks where the game tests for null (only the maps for sale have a Buy button)
+		static readonly HashSet<string> lacking = new HashSet<string> { "mcMapObj1/btBuyMap", "mcMapObj2/btBuyMap", "mcMapObj3/btBuyMap", "mcMapObj4/btBuyMap" };
+
 		public T getChildByName<T>(string name) where T : DisplayObject, new()
 		{
+			if (lacking.Contains(this.name + "/" + name)) return null;
 			foreach (DisplayObject child in children)
 			{
 				if (child.name == name) return child as T;
@@ -75,7 +80,7 @@ namespace pumpkin.display
 	public class MovieClip : Sprite
 	{
 		// labels[i] is frame i + 1; scripts[i] its frame script or null
-		readonly List<string> labels = new List<string>();
+		internal readonly List<string> labels = new List<string>();
 		readonly List<EventDispatcher.EventCallback> scripts = new List<EventDispatcher.EventCallback>();
 		int frame = 1;
 		bool playing;
@@ -180,7 +185,7 @@ namespace pumpkin.display
 			return true;
 		}
 
-		// For the host: the visible tree, a line per object indented by depth: name, [current label], "text"
+		// For the host: the visible tree, a line per object indented by depth: name, [current label] or [frame N], "text"
 		public string Describe()
 		{
 			List<string> lines = new List<string>();
@@ -216,7 +221,7 @@ namespace pumpkin.display
 				if (!child.visible) continue;
 				string line = child.name ?? "";
 				MovieClip mc = child as MovieClip;
-				if (mc != null && mc.currentLabel != null) line += " [" + mc.currentLabel + "]";
+				if (mc != null) line += mc.currentFrame >= 1 && mc.currentFrame <= mc.labels.Count ? " [" + mc.currentLabel + "]" : " [frame " + mc.currentFrame + "]";
 				TextField tf = child as TextField;
 				if (tf != null) line += " \"" + tf.text + "\"";
 				lines.Add(indent + line.TrimStart(' '));

@@ -71,8 +71,8 @@ namespace Game.Tests
 				Assert.Contains("tfAccuracyScore \"" + game.Accuracy * 10 + "\"", reward);
 				Assert.Contains("tfDifficultyBonusValue \"1000\"", reward);
 				Assert.Contains("tfTotalScore \"" + total + "\"", reward);
-				Assert.Matches("mcYouHave\\s+tfYouhave \"" + (1000 + total) + "\"", reward);
-				Assert.Matches("mcYouHaveDiamonds\\s+tfYouhave \"" + (3 + gems) + "\"", reward);
+				Assert.Matches("mcYouHave \\[frame 1\\]\\s+tfYouhave \"" + (1000 + total) + "\"", reward);
+				Assert.Matches("mcYouHaveDiamonds \\[frame 1\\]\\s+tfYouhave \"" + (3 + gems) + "\"", reward);
 				Assert.Contains("mcCupIco", reward);
 				Assert.Equal(1000 + total, Saved(run, "ts"));
 				Assert.Equal(3 + gems, Saved(run, "tg"));
@@ -91,8 +91,8 @@ namespace Game.Tests
 				Assert.Contains("btDiff2 [up]", shop);
 				Assert.Contains("btMap2 [dn]", shop);
 				Assert.Contains("mcWinDiff1", shop);
-				Assert.Matches("mcDiffScore1\\s+tfText \"" + total + "\"", shop);
-				Assert.Matches("mcYouHave\\s+tfYouhave \"" + (total - 4000) + "\"", shop);
+				Assert.Matches("mcDiffScore1 \\[frame 1\\]\\s+tfText \"" + total + "\"", shop);
+				Assert.Matches("mcYouHave \\[frame 1\\]\\s+tfYouhave \"" + (total - 4000) + "\"", shop);
 
 				using (Run again = run.Restart())
 				{
@@ -100,8 +100,8 @@ namespace Game.Tests
 					shop = again.Screen;
 					Assert.Contains("btDiff2 [up]", shop);
 					Assert.DoesNotContain("btMap2 [gh]", shop);
-					Assert.Matches("mcDiffScore1\\s+tfText \"" + total + "\"", shop);
-					Assert.Matches("mcYouHave\\s+tfYouhave \"" + (total - 4000) + "\"", shop);
+					Assert.Matches("mcDiffScore1 \\[frame 1\\]\\s+tfText \"" + total + "\"", shop);
+					Assert.Matches("mcYouHave \\[frame 1\\]\\s+tfYouhave \"" + (total - 4000) + "\"", shop);
 					again.Do("click btUpgrade");
 					Assert.Matches("mcWeapon \\[Bazooka\\]\\s+btPrice \\[\\w+\\]\\s+tfPrice \"16000\"", again.Screen);
 				}
@@ -133,7 +133,7 @@ namespace Game.Tests
 				Assert.Contains("tfCurrentScore \"" + score + "\"", reward);
 				Assert.Contains("tfAccuracyScore \"" + game.Accuracy + "%\"", reward);
 				Assert.Contains("tfEnergySavedScore \"" + score / 100 + "/" + wave + "\"", reward);
-				Assert.Matches("mcYouHave\\s+tfYouhave \"" + (500 + score) + "\"", reward);
+				Assert.Matches("mcYouHave \\[frame 1\\]\\s+tfYouhave \"" + (500 + score) + "\"", reward);
 				Assert.Equal(500 + score, Saved(run, "ts"));
 				Assert.Equal(2, Saved(run, "tg"));
 				Assert.Equal(50000, Saved(run, "record0"));
@@ -143,8 +143,8 @@ namespace Game.Tests
 
 				run.Do("key Space", "wait 1");
 				Assert.Equal(AS2_Interface.ShopPage, ui.State);
-				Assert.Matches("mcYouHave\\s+tfYouhave \"" + (500 + score) + "\"", run.Screen);
-				Assert.Matches("mcDiffScore1\\s+tfText \"50000\"", run.Screen);
+				Assert.Matches("mcYouHave \\[frame 1\\]\\s+tfYouhave \"" + (500 + score) + "\"", run.Screen);
+				Assert.Matches("mcDiffScore1 \\[frame 1\\]\\s+tfText \"50000\"", run.Screen);
 
 				// the next level starts afresh
 				run.Do("click btPlayShop", "wait 3");

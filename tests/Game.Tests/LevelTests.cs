@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using pumpkin.display;
 using UnityEngine;
 using Xunit;
 
@@ -74,10 +73,11 @@ namespace Game.Tests
 			{
 				run.Do("wait 1", "click btPlaySP", "wait 1", "click btPlayShop");
 				Assert.Contains("mcLOADING", run.Screen);
-				MovieClip bar = run.Stage.getChildByName<MovieClip>("mcLOADING").getChildByName<MovieClip>("mcPopupOffgame").getChildByName<MovieClip>("mcLoadingBar");
-				int frame = bar.currentFrame;
+				// the bar's frames have no labels: the screen shows their numbers
+				Func<int> bar = () => int.Parse(Regex.Match(run.Screen, @"mcLoadingBar \[frame (\d+)\]").Groups[1].Value);
+				int frame = bar();
 				run.Do("wait 0.2");
-				Assert.True(bar.currentFrame > frame, "the bar stays at frame " + frame);
+				Assert.True(bar() > frame, "the bar stays at frame " + frame);
 
 				run.Do("wait 0.5");
 				Assert.Equal("level_1", Application.loadedLevelName);

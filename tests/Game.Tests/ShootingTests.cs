@@ -476,8 +476,10 @@ namespace Game.Tests
 			while (!done() && TimeManager.Instance.MasterSource.TotalTime < end)
 			{
 				if (Zombies(run).Any(c => !c.IsDead && c.transform.position.y > 3 && c.DistanceFromPlayer < 2)) run.ShootNearestZombie();
-				Vector3 p = Camera.main.WorldToScreenPoint(thing.position);
-				run.Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y), "down", "up");
+				// aimed where the screen shows the gem or crate, as a player of the host aims
+				Match p = Regex.Match(run.Screen, "(?m)^(gem|crate) " + thing.name + " at (-?\\d+) (-?\\d+)");
+				if (!p.Success) break;
+				run.Do("mouse " + p.Groups[2].Value + " " + p.Groups[3].Value, "down", "up");
 			}
 		}
 

@@ -121,10 +121,17 @@ namespace Game.Tests
 		[Fact]
 		public void AMapIsBoughtWithEnoughCoinsRefusedWithoutAndKept()
 		{
-			// the first four maps open by playing; this player has opened them
-			using (Run run = InShop("ts 250000", "map1 1", "map2 1", "map3 1"))
+			// the first four maps open by playing, not with coins: locked, they have no Buy button
+			using (Run run = InShop("ts 250000"))
 			{
+				string[] maps = run.Screen.Split("mcMapObj");
+				for (int i = 2; i <= 4; i++)
+				{
+					Assert.Contains("btMap" + i + " [gh]", maps[i]);
+					Assert.DoesNotContain("btBuyMap", maps[i]);
+				}
 				Assert.Contains("btMap5 [gh]", run.Screen);
+				Assert.Matches("btBuyMap \\[up\\]\\s+tfPrice \"200000\"", maps[5]);
 				run.Do("click btBuyMap");
 				Assert.Contains("btMap5 [dn]", run.Screen);
 				Assert.Contains("tfYouhave \"50000\"", run.Screen);
@@ -170,7 +177,7 @@ namespace Game.Tests
 
 				run.Do("click btBack");
 				Assert.DoesNotContain("upgradeSolo", run.Screen);
-				Assert.Matches("mcYouHave\\s+tfYouhave \"4000\"", run.Screen);
+				Assert.Matches("mcYouHave \\[frame 1\\]\\s+tfYouhave \"4000\"", run.Screen);
 
 				using (Run again = run.Restart())
 				{
@@ -192,13 +199,13 @@ namespace Game.Tests
 				run.Do("click btUpgrade");
 				Assert.Contains("tfPrice \"20\"", Slot(run, "FrostCannon"));
 				run.Do("click btPrice");
-				Assert.Matches("mcYouHaveDiamonds\\s+tfYouhave \"5\"", run.Screen);
+				Assert.Matches("mcYouHaveDiamonds \\[frame 1\\]\\s+tfYouhave \"5\"", run.Screen);
 				Assert.Contains("tfYouhave \"100000\"", run.Screen);
 				Assert.Contains("tfPrice \"68\"", Slot(run, "FrostCannon"));
 
 				run.Do("click btPrice");
 				Assert.Contains("btPrice [gh]", Slot(run, "FrostCannon"));
-				Assert.Matches("mcYouHaveDiamonds\\s+tfYouhave \"5\"", run.Screen);
+				Assert.Matches("mcYouHaveDiamonds \\[frame 1\\]\\s+tfYouhave \"5\"", run.Screen);
 				Assert.Contains("FrostCannonlvl\t2", Saved(run));
 			}
 		}
