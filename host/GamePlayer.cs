@@ -119,7 +119,7 @@ namespace Host
 			{
 				if (b.IsActive) w.WriteLine("crate " + b.name + At(camera, b.transform));
 			}
-			List<string> sounds = EngineLoop.FindAll<AudioSource>().Where(s => s.enabled && s.isPlaying && s.clip != null).Select(s => s.clip.name).Distinct().ToList();
+			List<string> sounds = EngineLoop.FindAll<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name).Distinct().ToList();
 			w.WriteLine("sounds: " + (sounds.Count == 0 ? "none" : string.Join(", ", sounds)));
 			return w.ToString();
 		}
