@@ -413,7 +413,8 @@ namespace Host
 			cc.height = 1.2f;
 			GameObject hitbox = New("EnemyHitBox_shootable", n, new Vector3(0, 0.9f, 0));
 			c.hitbox = Box(hitbox, Vector3.zero, new Vector3(0.5f, 1f, 0.5f), true);
-			Skeleton(n, c.tag == "BossJailer" ? "giant_zombie" : "zombie_01");
+			string model = c.tag == "BossJailer" ? "giant_zombie" : "zombie_01";
+			Skeleton(n, model);
 			Skeleton(n, "player");
 			GameObject gfx = New("gfx", n);
 			Mesh("zombie_body", gfx, true);
@@ -421,7 +422,7 @@ namespace Host
 			n.AddComponent<NPC_Blink>().gfx = gfx;
 			BaseAnimations anims = n.AddComponent<BaseAnimations>();
 			anims.playerAnimation = Animations(gfx, "Idle", "Run", "RunFast", "RunExplosive", "RunBurning", "Climb");
-			anims.headTr = Path(n, "zombie_01/Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 Head");
+			anims.headTr = Path(n, model + "/Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Spine2/Bip01 Neck/Bip01 Head");
 			Face(n);
 			n.AddComponent<PlayerKinematics>();
 			n.AddComponent<PlayerCombatLogic>();

@@ -401,14 +401,14 @@ public class PlayerSounds : MonoBehaviour
 				this.playerVoices.clip = this.suffer[UnityEngine.Random.Range(0, this.suffer.Length)];
 				SoundsManager.Instance.PlaySource(this.playerVoices);
 			}
-			else if (this.sufferSequence[this.sufferIndex++ % this.suffer.Length])
+			else if (this.sufferSequence[this.sufferIndex++ % this.sufferSequence.Length])
 			{
 				this.playerSufferTimer = TimeManager.Instance.MasterSource.TotalTime;
 				this.playerVoices.clip = this.suffer[UnityEngine.Random.Range(0, this.suffer.Length)];
 				SoundsManager.Instance.PlaySource(this.playerVoices);
 			}
 		}
-		else if (!this.charRef.IsGirl && !this.charRef.IsABoss && this.sufferSequence[this.sufferIndex++ % this.suffer.Length])
+		else if (!this.charRef.IsGirl && !this.charRef.IsABoss && this.sufferSequence[this.sufferIndex++ % this.sufferSequence.Length])
 		{
 			this.playerVoices.clip = this.suffer[UnityEngine.Random.Range(0, this.suffer.Length)];
 			SoundsManager.Instance.PlaySource(this.playerVoices);
@@ -468,7 +468,7 @@ public class PlayerSounds : MonoBehaviour
 	{
 		for (int i = array.Length; i > 1; i--)
 		{
-			int num = UnityEngine.Random.Range(0, i - 1);
+			int num = UnityEngine.Random.Range(0, i);
 			T t = array[num];
 			array[num] = array[i - 1];
 			array[i - 1] = t;

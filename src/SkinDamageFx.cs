@@ -72,7 +72,9 @@ public class SkinDamageFx : MonoBehaviour
 				Material material = new Material(Shader.Find("Diffuse"));
 				material.name = componentsInChildren[i].materials[j].name;
 				material.mainTexture = componentsInChildren[i].materials[j].mainTexture;
-				componentsInChildren[i].materials[j] = material;
+				Material[] materials = componentsInChildren[i].materials;
+				materials[j] = material;
+				componentsInChildren[i].materials = materials;
 				this.flashingMaterials.Add(componentsInChildren[i].materials[j]);
 			}
 		}
@@ -84,7 +86,9 @@ public class SkinDamageFx : MonoBehaviour
 				Material material2 = new Material(Shader.Find("Diffuse"));
 				material2.name = componentsInChildren2[k].materials[l].name;
 				material2.mainTexture = componentsInChildren2[k].materials[l].mainTexture;
-				componentsInChildren2[k].materials[l] = material2;
+				Material[] materials2 = componentsInChildren2[k].materials;
+				materials2[l] = material2;
+				componentsInChildren2[k].materials = materials2;
 				this.flashingMaterials.Add(componentsInChildren2[k].materials[l]);
 			}
 		}

@@ -86,7 +86,10 @@ public class UIFader : MonoBehaviour
 		if (this.stage != MovieClipOverlayCameraBehaviour.instance.stage)
 		{
 			this.stage = MovieClipOverlayCameraBehaviour.instance.stage;
-			this.stage.addChild(this.fadeOverlay);
+			if (this.stage != null && this.fadeOverlay != null)
+			{
+				this.stage.addChild(this.fadeOverlay);
+			}
 		}
 		this.UpdateFade();
 	}

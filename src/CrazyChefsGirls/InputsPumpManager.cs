@@ -104,7 +104,7 @@ public class InputsPumpManager : MonoBehaviour {
 				
 				if(lastKeyCode == fetchedKeyCode && mustAlternateKeys && checkKeys.Length > 1) {
 					addedPumpValue -= addedPumpValue * alternateKeysMalusFactor;
-					addFrequency = true;
+					addFrequency = false;
 				}
 				
 				if(harderPumpAt > 0 && pumpValue > harderPumpAt)

@@ -161,6 +161,18 @@ namespace Game.Tests
 				Assert.InRange(hats, 1, 10);
 				Assert.Null(GameObject.FindGameObjectWithTag("TeleportingManager"));
 			}
+			// the cemetery's zombies (map 3) wear all three generic clothes, also after a map with one
+			using (Run run = InLevel("map2 1"))
+			{
+				At(run, 1.5f);
+				run.Do("key P", "click btMenuPopup", "click btYes", "click btPlaySP", "wait 1", "click btMap3", "click btPlayShop");
+				Func<IEnumerable<Character>> zombies = () => Zombies(run).Where(c => c.characterClass == Character.CharacterClasses.Zombie);
+				Assert.True(Until(run, () => Application.loadedLevelName == "level_3" && zombies().Count() >= 6, 10));
+				MaterialRepository m = run.Find<MaterialRepository>("NPCsManager");
+				Texture[] genericCloths = { m.genericCloth_1.mainTexture, m.genericCloth_2.mainTexture, m.genericCloth_3.mainTexture };
+				Assert.All(zombies(), c => Assert.Contains(Worn(c, "zombie_cloth"), genericCloths));
+				Assert.Equal(3, zombies().Select(c => Worn(c, "zombie_cloth")).Distinct().Count());
+			}
 		}
 
 		[Fact]
@@ -304,6 +316,11 @@ namespace Game.Tests
 				Assert.Contains(AudioSource.played, c => c.StartsWith("npcWalking"));
 				Assert.True(Game(run).Score > 0);
 				Assert.Contains(AudioSource.played, c => c.StartsWith("npcDeath"));
+
+				// the boss has its own clips
+				Character boss = run.Find<NPCsManager>("NPCsManager").SpawnNpc(new NPCsWaves.WaveItem(Character.CharacterClasses.Thrower, NPCsWaves.AiSpawnPos.SW, Vector3.zero, NPCsWaves.AiTarget.Wall, 0));
+				Assert.StartsWith("bossDeath", boss.GetComponent<NPCSounds>().death.name);
+				Assert.StartsWith("bossAttack", boss.GetComponent<NPCSounds>().attack.name);
 			}
 		}
 

@@ -16,14 +16,17 @@ namespace Game.Tests
 
 		// a returning player playing the first map (Easy unless the prefs say), play begun; random draws repeatable (the
 		// first level of a process draws more, for the setups its classes share: one is loaded first, once)
-		static Run Playing(int seed, params string[] prefs)
+		static Run Playing(int seed, params string[] prefs) { return PlayingAfter(1, seed, prefs); }
+
+		// the same after seconds on the start page
+		static Run PlayingAfter(float seconds, int seed, params string[] prefs)
 		{
 			if (!warm)
 				using (Run first = Run.Returning("ft 1", "ftpa51 1")) first.Do("wait 1", "click btPlaySP", "wait 1", "click btPlayShop", "wait 1");
 			warm = true;
 			UnityEngine.Random.seed = seed;
 			Run run = Run.Returning(new[] { "ft 1", "ftpa51 1" }.Concat(prefs).ToArray());
-			run.Do("wait 1", "click btPlaySP", "wait 1", "click btPlayShop", "wait 4");
+			run.Do("wait " + seconds.ToString(CultureInfo.InvariantCulture), "click btPlaySP", "wait 1", "click btPlayShop", "wait 4");
 			return run;
 		}
 
@@ -104,6 +107,8 @@ namespace Game.Tests
 		{
 			using (Run run = Playing(1))
 			{
+				// a scene without the debug marker testSphere4 shoots all the same
+				UnityEngine.Object.Destroy(GameObject.Find("testSphere4"));
 				Character z = Await(run, OnRoof);
 				Animation anim = z.GetComponent<BaseAnimations>().playerAnimation;
 				int counter = Number(run.Screen, "tfZombieCounter");
@@ -493,14 +498,15 @@ namespace Game.Tests
 		[Fact]
 		public void AGemFallsAtItsTimeAndShootingItCountsIt()
 		{
-			using (Run run = Playing(1, "kbi 1"))
+			using (Run run = PlayingAfter(60, 1, "kbi 1"))
 			{
-				// GemsManager: 9 to 13 s after play begins, that time x 0.8 on the map of the double gems
+				// GemsManager: 9 to 13 s after play begins, that wait x 0.8 on the map of the double gems (also after a minute
+				// on the start page)
 				AS2_GameManager game = run.Find<AS2_GameManager>("GameManagers");
 				float start = game.StartGameplayTime;
 				Gem gem = FallingGem(run, 15);
 				Assert.True(game.IsDoubleGem);
-				Assert.InRange(TimeManager.Instance.MasterSource.TotalTime, 0.8f * (start + 9), 0.8f * (start + 13) + 0.1f);
+				Assert.InRange(TimeManager.Instance.MasterSource.TotalTime - start, 0.8f * 9, 0.8f * 13 + 0.1f);
 				Assert.True(gem.transform.position.y > 5);
 				Assert.Contains("gemSpawned", AudioSource.played);
 

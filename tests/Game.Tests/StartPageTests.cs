@@ -125,6 +125,12 @@ namespace Game.Tests
 				run.Do("click btCloseHighscore");
 				Assert.DoesNotContain("btDiff1", run.Screen);
 			}
+			// a player who has played Easy on the four first maps still has its board
+			using (Run run = Run.Returning("ft 1", "lvldifpl0 0", "lvldifpl1 0", "lvldifpl2 0", "lvldifpl3 0"))
+			{
+				run.Do("wait 1", "click btHighscore", "click btDiff1");
+				Assert.Contains("Highscores, board 1 (Easy):", run.Log);
+			}
 		}
 	}
 }

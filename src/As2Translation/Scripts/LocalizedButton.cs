@@ -79,6 +79,7 @@ public class LocalizedButton
 
 	private void OnUp(CEvent evt)
 	{
+		SetState("ov");
 		if (notifyInterface)
 		{
 			interfaces.OnTranslationBtnsClick(this);

@@ -120,7 +120,7 @@ public class AS2_SoundsManager : MonoBehaviour
 
 		PlayGeneralGameSound(GeneralGameSounds.bats);
 
-		FadeInMusic(0f);
+		FadeOutMusic(0f);
 	}
 
 	// Final Boss Management Messages
@@ -166,6 +166,7 @@ public class AS2_SoundsManager : MonoBehaviour
 		ambientSource.volume = 0.35f;
 		bonusSource.volume = 0.7f;
 		jingleSource.volume = 0.55f;
+		bossEnteringPlayed = false;
 	}
 
 	void FadeOutMusic(float _volumeToReach)

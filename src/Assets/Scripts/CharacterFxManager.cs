@@ -92,7 +92,7 @@ public class CharacterFxManager : MonoBehaviour {
 				
 				fx.gameObject.SetActiveRecursively(true);
 				fx.transform.position	= spawnTransf.TransformPoint(hitFx.offset) + Camera.main.transform.TransformDirection(hitFx.cameraOffset);
-				fx.transform.localRotation	= Quaternion.Euler(UnityEngine.Random.Range(0f, 2*Mathf.PI), UnityEngine.Random.Range(0f, 2*Mathf.PI), UnityEngine.Random.Range(0f, 2*Mathf.PI));
+				fx.transform.localRotation	= Quaternion.Euler(UnityEngine.Random.Range(0f, 360f), UnityEngine.Random.Range(0f, 360f), UnityEngine.Random.Range(0f, 360f));
 				fx.Clear();
 				fx.playbackSpeed	= 1f;
 				fx.time			= 0f;

@@ -788,7 +788,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			
 			currentWayPoint += 1;
 			navigationAgentComp.CancelActiveRequest();
-			if(currentWayPoint >= (wayPoints.Length - 1))
+			if(currentWayPoint >= wayPoints.Length)
 			{
 				navigationAgentComp.MoveToGameObject(npcAIComp.currentTarget.gameObject, 0.75f);
 				currentWayPoint = -1;
@@ -942,16 +942,16 @@ public class NPC_AI_Behaviour : MonoBehaviour
         void OnAttackEnter(AI_FSM self, real32 time)
         {
             navigationAgentComp.CancelActiveRequest();
-			wantedDirection = (npcAIComp.currentTarget.transform.position - npcAIComp.gameObject.transform.position).normalized;
+			if(npcAIComp.currentTarget != null) wantedDirection = (npcAIComp.currentTarget.transform.position - npcAIComp.gameObject.transform.position).normalized;
 			if(npcAIComp.currentTarget == null)
 			{
 				UnityEngine.Debug.Log("VUOTA NELLA ONATTACK");
 			}
-			if(npcAIComp.currentTarget.IsHumanPlayer)
+			if(npcAIComp.currentTarget != null && npcAIComp.currentTarget.IsHumanPlayer)
 			{
 				npcAIComp.npcsManager.SendMessage("OnNotifyAttackPlayer");    
 			}
-            if(npcAIComp.currentTarget.IsACharacter)
+            if(npcAIComp.currentTarget != null && npcAIComp.currentTarget.IsACharacter)
             {
                 if(npcAIComp.currentTarget.CharacterRef.IsPianist)
                 {

@@ -205,19 +205,19 @@ public partial class AS2_Interface : FiniteStateMachine {
 			PlayerPrefs.SetInt("cbcla51", canBuyArea51LevelShowed);
 
 			for (int i = 1; i < levelsLocked.Length; i++) {
-				PlayerPrefs.SetInt("map" + i, 0);
+				PlayerPrefs.SetInt("map" + i, levelsLocked[i] = 0);
 			}
 
 			for (int i = 1; i < difficultLocked.Length; i++) {
-				PlayerPrefs.SetInt("dif" + i, 0);
+				PlayerPrefs.SetInt("dif" + i, difficultLocked[i] = 0);
 			}
 
 			for (int i = 0; i < levelsDiffPlayed.Length; i++) {
-				PlayerPrefs.SetInt("lvldifpl" + i, -1);
+				PlayerPrefs.SetInt("lvldifpl" + i, levelsDiffPlayed[i] = -1);
 			}
 
 			for (int i = 0; i < difficultiesRecords.Length; i++) {
-				PlayerPrefs.SetInt("record" + i, 0);
+				PlayerPrefs.SetInt("record" + i, difficultiesRecords[i] = 0);
 			}
 
 			for (int j = 0; j < 9; j++) {
@@ -239,7 +239,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 
 
 			Debug.Log("LOAD TOTAL SCORE" + totalScore);
-			bestScore = PlayerPrefs.GetInt("ts", bestScore);
+			bestScore = PlayerPrefs.GetInt("bs", bestScore);
 
 			for (int i = 1; i < levelsLocked.Length; i++) {
 				levelsLocked[i] = PlayerPrefs.GetInt("map" + i, levelsLocked[i]);

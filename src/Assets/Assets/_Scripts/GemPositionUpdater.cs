@@ -106,7 +106,8 @@ public class GemPositionUpdater : MonoBehaviour
         }
         if (isInVRange)
         {
-            mcSideRadar.y = Mathf.Clamp(screenPosition.y, Screen.height, 0);
+            mcSideRadar.x = Mathf.Clamp(screenPosition.x, 20, Screen.width - 20);
+            mcSideRadar.y = Mathf.Clamp(Screen.height - screenPosition.y, 0, Screen.height);
         }
 
 

@@ -25,7 +25,7 @@ public class GemsManager : MonoBehaviour
 
         if (gameManager.IsDoubleGem)
         {
-            nextBonusSpawnTime *= 0.8f;
+            nextBonusSpawnTime -= (nextBonusSpawnTime - TimeManager.Instance.MasterSource.TotalTime) * 0.2f;
         }
     }
 

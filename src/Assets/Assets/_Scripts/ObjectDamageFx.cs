@@ -67,7 +67,9 @@ public class ObjectDamageFx : MonoBehaviour
                 Material mat = new Material(Shader.Find("Diffuse"));
                 mat.name = meshRenderers[i].materials[j].name;
                 mat.mainTexture = meshRenderers[i].materials[j].mainTexture;
-                meshRenderers[i].materials[j] = mat;
+                Material[] materials = meshRenderers[i].materials;
+                materials[j] = mat;
+                meshRenderers[i].materials = materials;
                 flashingMaterials.Add(meshRenderers[i].materials[j]);
 
 

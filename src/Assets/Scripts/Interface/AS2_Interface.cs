@@ -302,7 +302,7 @@ public partial class AS2_Interface : FiniteStateMachine
 	private void OnBtWeaponPrevNextRelease(CEvent evt)
 	{
 		MovieClip bt = evt.currentTarget as MovieClip;
-		bt.gotoAndStop("dn");
+		bt.gotoAndStop("up");
 				
 		weaponIndex = Mathf.Clamp(weaponIndex, 1, shopWeapon.Length - 3);
 		

@@ -174,11 +174,11 @@ public class HairManager : MonoBehaviour {
 
     protected void ReleaseHair(GameObject hair) {
         HairPool hairPool = pool;
-        if (poolRunner.IsCorrectPool(hair)) {
+        if (poolRunner != null && poolRunner.IsCorrectPool(hair)) {
             hairPool = poolRunner;
-        } else if (poolExploder.IsCorrectPool(hair)) {
+        } else if (poolExploder != null && poolExploder.IsCorrectPool(hair)) {
             hairPool = poolExploder;
-        } else if (poolHairs.IsCorrectPool(hair)) {
+        } else if (poolHairs != null && poolHairs.IsCorrectPool(hair)) {
             hairPool = poolHairs;
         }
 

@@ -32,7 +32,7 @@ public class CharacterSetupper {
 	}
 
 	public void Setup(GameObject character) {
-		// the index lists may be shared by the instances of a class and built for another level's list, hence the last modulo
+		// the index lists may be shared by the instances of a class (ZombieSetupper's): each instance takes its own place in them
 		Material skin = skinMaterials[skinIndices[instancesSkinIndex % skinIndices.Count] % skinMaterials.Count];
 		// the renderer keeps its own material (SkinDamageFx flashes it): it takes the chosen one's texture
 		foreach (Renderer r in nodes.GetSkinRenderers(character)) {

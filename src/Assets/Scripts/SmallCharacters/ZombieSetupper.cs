@@ -92,7 +92,7 @@ public class ZombieSetupper : CharacterSetupper {
             SetupIndices(classSkinIndices, skinMaterials.Count);
         }
         skinIndices = classSkinIndices;
-        if (classClothIndices == null) {
+        if (classClothIndices == null || classClothIndices.Count != clothMaterials.Count) {
             classClothIndices = new List<int>();
             SetupIndices(classClothIndices, clothMaterials.Count);
         }

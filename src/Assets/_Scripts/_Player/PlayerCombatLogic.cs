@@ -270,7 +270,7 @@ public class PlayerCombatLogic : MonoBehaviour
 			}
 		}
 		//2 CHOOSE HUMAN PLAYER TARGET
-		bool isHumanPlayerAbleToBeHit = humanPlayerRef.IsHeavyHitSafe || humanPlayerRef.IsDoingSpecialMove || prevMoveData.moveType == MovelistManager.MoveTypes.NPCGrabAttack;
+		bool isHumanPlayerAbleToBeHit = humanPlayerRef.IsHeavyHitSafe || humanPlayerRef.IsDoingSpecialMove;
 		if(!isHumanPlayerAbleToBeHit && character.DistanceFromPlayer <= atkAttackRange && character.AngleToPlayer <= atkAngleRange*1.2f && prevMoveData.moveType != MovelistManager.MoveTypes.NPCGrabItem)
 		{
 			//Save Hit Data

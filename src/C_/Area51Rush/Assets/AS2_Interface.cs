@@ -365,7 +365,7 @@ public partial class AS2_Interface : FiniteStateMachine
 		bool iswinner = false;
 		for (int i = 0; i < 4; i++)
 		{
-			if (index > playerData.GetMaxDifficultPlayedForLevel(i))
+			if (index >= playerData.GetMaxDifficultPlayedForLevel(i))
 			{
 				iswinner = true;
 			}

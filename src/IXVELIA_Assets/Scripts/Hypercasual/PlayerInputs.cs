@@ -490,6 +490,7 @@ public class PlayerInputs : MonoBehaviour
 	{
 		playerKinematics	= gameObject.GetComponent<PlayerKinematics>();
         combatLogic			= gameObject.GetComponent<PlayerCombatLogic>();
+		pumpManager			= gameObject.GetComponent<InputsPumpManager>();
 
         character           = gameObject.GetComponent<Character>();
 

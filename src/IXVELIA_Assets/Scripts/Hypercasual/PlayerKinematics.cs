@@ -102,7 +102,7 @@ public class PlayerKinematics : MonoBehaviour
 				gameObject.BroadcastMessage("OnEndClimb");
 			}
 			
-			currentHeight = climbHeight;
+			currentHeight = Mathf.Min(climbHeight, 3.85f);
 			transform.position = transform.position + transform.forward.normalized * character.ClimbSpeed * 0.11f * deltaTime;
 		}
 		

@@ -444,7 +444,7 @@ public class Character : MonoBehaviour {
 		if (burnInstance != null) {
 			Destroy (burnInstance.transform.GetChild (0).gameObject);
 			Destroy (burnInstance.transform.GetChild (1).gameObject);
-			Destroy (burnInstance);
+			Destroy (burnInstance.gameObject);
 		}
 	}
 

@@ -299,7 +299,7 @@ public class Projectile : MonoBehaviour {
 			hit.collider.transform.parent.SendMessage("OnNotifyHit",hitData,SendMessageOptions.DontRequireReceiver);
 		}else{
 			
-			hit.collider.gameObject.SendMessage("OnNotifyHit",CreateHitData(),SendMessageOptions.DontRequireReceiver);
+			hit.collider.gameObject.SendMessage("OnNotifyHit",hitData,SendMessageOptions.DontRequireReceiver);
 			if(currentWeaponData.weaponType == WeaponsManager.WeaponTypes.FrostCannon){
 				LevelRoot.Instance.BroadcastMessage("OnFrozenHitEffect", transform.position);
 			}else{

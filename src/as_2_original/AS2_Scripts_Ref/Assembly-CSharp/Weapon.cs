@@ -37,7 +37,9 @@ public class Weapon : MonoBehaviour
 	}
 
 	void OnShoot(Vector3 targetPos){
-		GameObject.Find("testSphere4").transform.position = targetPos;
+		GameObject testSphere = GameObject.Find("testSphere4");
+		if(testSphere != null)
+			testSphere.transform.position = targetPos;
 		
 		int numberOfShoots = 1;
 		int counter = 0;

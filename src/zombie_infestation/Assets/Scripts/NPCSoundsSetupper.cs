@@ -23,7 +23,7 @@ public class NPCSoundsSetupper : MonoBehaviour {
 
 	public static void Shuffle<T>(T[] array) {
 	  for (int i = array.Length; i > 1; i--) {
-	     int j = Random.Range(0, i - 1); 
+	     int j = Random.Range(0, i); 
 	     T tmp = array[j];
 	     array[j] = array[i - 1];
 	     array[i - 1] = tmp;
@@ -54,8 +54,8 @@ public class NPCSoundsSetupper : MonoBehaviour {
 		switch ( c.characterClass ) {
 			case Character.CharacterClasses.BigZombie:
 			case Character.CharacterClasses.Thrower: {
-				npcs.death = npcDeath[bossDeathCounter++ % npcDeath.Length];
-				npcs.attack = npcAttack[bossAttackCounter++ % npcAttack.Length];
+				npcs.death = bossDeath[bossDeathCounter++ % bossDeath.Length];
+				npcs.attack = bossAttack[bossAttackCounter++ % bossAttack.Length];
 				
 				npcs.walking = bossWalkings[bossWalkingCounter++ % bossWalkings.Length];
 				break;

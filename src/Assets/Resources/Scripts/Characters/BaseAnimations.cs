@@ -1036,6 +1036,7 @@ public class BaseAnimations : MonoBehaviour
 				if(playerAnim["HitBackReturn"].normalizedTime >= 1f 
 					|| playerAnim["HitLeftReturn"].normalizedTime >= 1f 
 					|| playerAnim["HitRightReturn"].normalizedTime >= 1f 
+					|| playerAnim["BossChainHitReturn"].normalizedTime >= 1f 
 					)
 				{
 					playerAnimComp.SendMessage("OnIdle");
