@@ -1,4 +1,4 @@
-// Issue 2: the host starts and ends; the boot scene holds the game managers as the game reads them.
+// The host starts and ends; the boot scene holds the game managers as the game reads them.
 using System;
 using System.IO;
 using Xunit;

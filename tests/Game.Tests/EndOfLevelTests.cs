@@ -1,4 +1,4 @@
-// Issue 9, jobs 1, 2 and 5: the end of a level (the final slow motion, the end flyers), the reward pages, what they
+// The end of a level (the final slow motion, the end flyers), the reward pages, what they
 // save, and the saved progress after a restart.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 5: the game's clock, LevelRoot's broadcasts and the state machine that runs the Interface's pages.
+// The game's clock, LevelRoot's broadcasts and the state machine that runs the Interface's pages.
 using System.Text.RegularExpressions;
 using DALTETEC.Core.Timeflow;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 7: a level. Loading from the shop, the waves of zombies (times, looks, the climb, the hits, runners,
+// A level. Loading from the shop, the waves of zombies (times, looks, the climb, the hits, runners,
 // teleporters), the level's sounds, the death of a player who does nothing.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Issue 9, jobs 3 and 4: the pause popup (P, its play, help and quit buttons) and a new player's first play (the
+// The pause popup (P, its play, help and quit buttons) and a new player's first play (the
 // controls popup, the tutorial pages).
 using System.IO;
 using System.Linq;

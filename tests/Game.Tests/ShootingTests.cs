@@ -1,5 +1,5 @@
-// Issue 8: shooting. The weapons, kills, the shield and the exploder, gems, bonus crates and the cleaver, played
-// through the host; the sounds and effects of each (job 6) are asserted where they happen.
+// Shooting. The weapons, kills, the shield and the exploder, gems, bonus crates and the cleaver, played
+// through the host; the sounds and effects of each are asserted where they happen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,5 @@
-// Issue 6, jobs 6-7: the shop, reached by Play on the start page: difficulty, maps, weapons, saved progress, Play.
-// Coins and gems come from playing levels; until levels play, a returning player's saved progress holds them.
+// The shop, reached by Play on the start page: difficulty, maps, weapons, saved progress, Play.
+// Coins and gems come from playing levels; here a returning player's saved progress holds them.
 using System;
 using System.IO;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Issue 6, jobs 1-5: the start page, its language flag, the sound switch, the help and the highscores.
+// The start page, its language flag, the sound switch, the help and the highscores.
 using System.Linq;
 using UnityEngine;
 using Xunit;

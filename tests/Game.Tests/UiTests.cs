@@ -1,4 +1,4 @@
-// Issue 4: the host's click and screen lines and the uniSWF timelines, through the start page.
+// The host's click and screen lines and the uniSWF timelines, through the start page.
 using Xunit;
 
 namespace Game.Tests
