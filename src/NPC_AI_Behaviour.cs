@@ -3,14 +3,6 @@ using UnityEngine;
 using DALTETEC.Core.FSM;
 using DALTETEC.Core.Timeflow;
 
-using int32 = System.Int32;
-using uint32 = System.UInt32;
-using char8 = System.Char;
-
-using bool8 = System.Boolean;
-using uint8 = System.Byte;
-using real32 = System.Single;
-
 using R = MovelistManager;
 
 public class NPC_AI_Behaviour : MonoBehaviour
@@ -27,8 +19,8 @@ public class NPC_AI_Behaviour : MonoBehaviour
 		Attack
 	};
 
-    protected bool8 isTimeout;
-	protected bool8 isFinished;
+    protected bool isTimeout;
+	protected bool isFinished;
 
 	protected PlayerCombatLogic combatLogic;
     protected MovelistManager movelistManager;
@@ -51,21 +43,21 @@ public class NPC_AI_Behaviour : MonoBehaviour
 	protected Character humanCharacterRef;
 
     protected R.Movement wantedMovement;
-	protected bool8 hasHitWall;
-	protected bool8 wallHitted;
+	protected bool hasHitWall;
+	protected bool wallHitted;
 
-    protected real32 nextDecisionTime = -1;
+    protected float nextDecisionTime = -1;
 
-    protected real32 lastExitBlockTime = -1;
+    protected float lastExitBlockTime = -1;
 
-	protected real32 lastAttackTime = -1;
-	protected real32 lastHitTime = -1;
-	public real32 activateTime = -1;
-	protected real32 lastTornadoAttack = -1;
+	protected float lastAttackTime = -1;
+	protected float lastHitTime = -1;
+	public float activateTime = -1;
+	protected float lastTornadoAttack = -1;
 
-	protected real32 lastBossBombTime = -1;
+	protected float lastBossBombTime = -1;
 
-	public int32 teleportCount = 0;
+	public int teleportCount = 0;
 
 	protected AI_FSM fsm;
 
@@ -74,25 +66,25 @@ public class NPC_AI_Behaviour : MonoBehaviour
         get { return fsm.State; }
     }
 
-    public bool8 IsTimeout { get { return isTimeout; } }
-	public bool8 IsFinished { get { return isFinished; } }
+    public bool IsTimeout { get { return isTimeout; } }
+	public bool IsFinished { get { return isFinished; } }
 	
-	public bool8 IsIdle()
+	public bool IsIdle()
     {
         return fsm.State == AIState.Idle;
     }
 
-    public bool8 IsEntrance()
+    public bool IsEntrance()
     {
         return fsm.State == AIState.Entrance;
     }
 
-    public bool8 IsAttack()
+    public bool IsAttack()
     {
         return fsm.State == AIState.Attack;
     }
 
-    public bool8 IsMovingTo()
+    public bool IsMovingTo()
     {
         return fsm.State == AIState.MoveTo;
     }
@@ -515,33 +507,33 @@ public class NPC_AI_Behaviour : MonoBehaviour
 		
         protected Character humanCharacterRef;
 		
-		protected real32 stateEnterTime;
+		protected float stateEnterTime;
 		
 		protected AS2_GameManager gameManager;
 		protected AS2_CameraManager cameraManager;
 		protected Character character;
-		protected real32 randomRange;
+		protected float randomRange;
 
 		protected PlayerCombatLogic combatLogic;
-		protected real32 stuckTimer;
+		protected float stuckTimer;
 		
-		protected int32 currentWayPoint;
+		protected int currentWayPoint;
 		protected Vector3[] wayPoints;
 
 		protected TeleportingManager teleportingManager;
 		protected Vector3 teleportPosition;
-		protected int32 teleportPhase;
-		protected real32 randTeleportDist;
+		protected int teleportPhase;
+		protected float randTeleportDist;
 
-        public bool8 actionTaken;
-        public bool8 launched;
+        public bool actionTaken;
+        public bool launched;
 
-        public real32 nextActionTime = -1;
+        public float nextActionTime = -1;
 		
-		protected real32 lastAttackNormTime = -1;
+		protected float lastAttackNormTime = -1;
 		
-		protected real32 teleportStartTime = -1;
-		protected real32 nextTeleportPhaseTime = -1;
+		protected float teleportStartTime = -1;
+		protected float nextTeleportPhaseTime = -1;
 		
 		public Vector3 direction;
 		protected Vector3 wantedDirection;
@@ -585,16 +577,16 @@ public class NPC_AI_Behaviour : MonoBehaviour
 
 		}
 		
-		void OnVoidEnter(AI_FSM self, real32 time)
+		void OnVoidEnter(AI_FSM self, float time)
 		{
 		}
 		
-		void OnVoidExec(AI_FSM self, real32 time)
+		void OnVoidExec(AI_FSM self, float time)
 		{
 			
 		}
 
-		void OnVoidExit(AI_FSM self, real32 time)
+		void OnVoidExit(AI_FSM self, float time)
 		{
 			
 		}
@@ -613,7 +605,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 		
         public Animation playerAnim;
 		
-        void OnIdleEnter(AI_FSM self, real32 time)
+        void OnIdleEnter(AI_FSM self, float time)
         {
 			wantedDirection = npcAIComp.transform.forward;
 				
@@ -642,7 +634,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
             nextActionTime = -1;
         }
 		
-        void OnIdleExec(AI_FSM self, real32 time)
+        void OnIdleExec(AI_FSM self, float time)
         {
             float curTime = TimeManager.Instance.MasterSource.TotalTime;
 
@@ -676,11 +668,11 @@ public class NPC_AI_Behaviour : MonoBehaviour
                 npcAIComp.SendMessage("OnMoveTo");
         }
 		
-        void OnIdleExit(AI_FSM self, real32 time)
+        void OnIdleExit(AI_FSM self, float time)
         {
         }
 		
-        void OnMoveToEnter(AI_FSM self, real32 time)
+        void OnMoveToEnter(AI_FSM self, float time)
         {
 			stateEnterTime = TimeManager.Instance.MasterSource.TotalTime;
 			steeringAgentComp.m_maxSpeed = character.BaseRunSpeed;
@@ -728,7 +720,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			}
         }
 		
-        void OnMoveToExec(AI_FSM self, real32 time)
+        void OnMoveToExec(AI_FSM self, float time)
         {
 			float dt = TimeManager.Instance.MasterSource.DeltaTime;
             float totalTime = TimeManager.Instance.MasterSource.TotalTime;
@@ -888,10 +880,10 @@ public class NPC_AI_Behaviour : MonoBehaviour
 
         protected bool roofTeleport;
 
-        void OnMoveToExit(AI_FSM self, real32 time)
+        void OnMoveToExit(AI_FSM self, float time)
         {}
 
-        void OnHitEnter(AI_FSM self, real32 time)
+        void OnHitEnter(AI_FSM self, float time)
         {
             npcAIComp.nextDecisionTime = -1;
             navigationAgentComp.CancelActiveRequest();
@@ -922,7 +914,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			}
         }
 		
-        void OnHitExec(AI_FSM self, real32 time)
+        void OnHitExec(AI_FSM self, float time)
         {
             float dt = TimeManager.Instance.MasterSource.DeltaTime;
 
@@ -935,11 +927,11 @@ public class NPC_AI_Behaviour : MonoBehaviour
             direction = Vector3.RotateTowards(direction, wantedDirection, dt * 40.0f, 0.0f);
         }
 		
-        void OnHitExit(AI_FSM self, real32 time)
+        void OnHitExit(AI_FSM self, float time)
         {
         }
 		
-        void OnAttackEnter(AI_FSM self, real32 time)
+        void OnAttackEnter(AI_FSM self, float time)
         {
             navigationAgentComp.CancelActiveRequest();
 			if(npcAIComp.currentTarget != null) wantedDirection = (npcAIComp.currentTarget.transform.position - npcAIComp.gameObject.transform.position).normalized;
@@ -969,7 +961,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			}
         }
 		
-        void OnAttackExec(AI_FSM self, real32 time)
+        void OnAttackExec(AI_FSM self, float time)
         {
             bool useCharge = (character.CurrentMovement.moveData.moveType == R.MoveTypes.BossChainAttack ||
                                 character.CurrentMovement.moveData.moveType == R.MoveTypes.BossSlamAttack);
@@ -1000,11 +992,11 @@ public class NPC_AI_Behaviour : MonoBehaviour
             }
         }
 		
-        void OnAttackExit(AI_FSM self, real32 time)
+        void OnAttackExit(AI_FSM self, float time)
         {
         }
 
-        void OnBlockEnter(AI_FSM self, real32 time)
+        void OnBlockEnter(AI_FSM self, float time)
         {
             npcAIComp.nextDecisionTime = -1;
             navigationAgentComp.CancelActiveRequest();
@@ -1013,7 +1005,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			stateEnterTime = TimeManager.Instance.MasterSource.TotalTime;
         }
 		
-        void OnBlockExec(AI_FSM self, real32 time)
+        void OnBlockExec(AI_FSM self, float time)
         {
             float dt = TimeManager.Instance.MasterSource.DeltaTime;
             float totalTime = TimeManager.Instance.MasterSource.TotalTime;
@@ -1039,12 +1031,12 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			}
         }
 		
-        void OnBlockExit(AI_FSM self, real32 time)
+        void OnBlockExit(AI_FSM self, float time)
         {
             npcAIComp.SendMessage("OnExitBlock");
 		}
 
-        void OnEntranceEnter(AI_FSM self, real32 time)
+        void OnEntranceEnter(AI_FSM self, float time)
         {
             npcAIComp.nextDecisionTime = -1;
 			Physics.IgnoreCollision(npcAIComp.collider, GameObject.FindGameObjectWithTag("Wall_top").collider, true);
@@ -1095,7 +1087,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			stuckTimer = -1;
         }
 		
-        void OnEntranceExec(AI_FSM self, real32 time)
+        void OnEntranceExec(AI_FSM self, float time)
         {
             float dt = TimeManager.Instance.MasterSource.DeltaTime;
             float totalTime = TimeManager.Instance.MasterSource.TotalTime;
@@ -1104,14 +1096,14 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			direction = Vector3.RotateTowards(direction, wantedDirection, dt * 30.0f, 0.0f);
         }
 		
-        void OnEntranceExit(AI_FSM self, real32 time)
+        void OnEntranceExit(AI_FSM self, float time)
         {
             Debug.Log("entrance exit" + npcAIComp.name);
 			Physics.IgnoreCollision(npcAIComp.collider, GameObject.FindGameObjectWithTag("Wall_top").collider, false);
             Physics.IgnoreCollision(npcAIComp.collider, GameObject.FindGameObjectWithTag("Wall_bottom").collider, false);
         }
 		
-        void OnClimbEnter(AI_FSM self, real32 time)
+        void OnClimbEnter(AI_FSM self, float time)
         {
            npcAIComp.nextDecisionTime = -1;
 			
@@ -1120,7 +1112,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			stuckTimer = -1;
         }
 		
-        void OnClimbExec(AI_FSM self, real32 time)
+        void OnClimbExec(AI_FSM self, float time)
         {
             float dt = TimeManager.Instance.MasterSource.DeltaTime;
             float totalTime = TimeManager.Instance.MasterSource.TotalTime;
@@ -1128,7 +1120,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 			wantedDirection = npcAIComp.WallTarget.transform.forward;
 			direction = Vector3.RotateTowards(direction, wantedDirection, dt * 30.0f, 0.0f);
         }
-        void OnClimbExit(AI_FSM self, real32 time)
+        void OnClimbExit(AI_FSM self, float time)
         { }
 	}
 }
