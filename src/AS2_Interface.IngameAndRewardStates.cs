@@ -83,21 +83,21 @@ public partial class AS2_Interface : FiniteStateMachine {
         
         // _______> Add translations:
 
-        MovieClip bgPanel = (MovieClip)mcPopupReward.getChildByName<MovieClip>("mcPopupBgSprite").getChildByName<MovieClip>("mcWoodPanel");
-        tfPopupTitle = (TextField)bgPanel.getChildByName<TextField>("tfLabel");
+        MovieClip bgPanel = mcPopupReward.getChildByName<MovieClip>("mcPopupBgSprite").getChildByName<MovieClip>("mcWoodPanel");
+        tfPopupTitle = bgPanel.getChildByName<TextField>("tfLabel");
         
-        tfCurrentScoreLabel = (TextField)mcPopupReward.getChildByName<TextField>("tfCurrentScoreLabel");
-        tfCurrentScore = (TextField)mcPopupReward.getChildByName<TextField>("tfCurrentScore");
-        tfAccuracyLabel = (TextField)mcPopupReward.getChildByName<TextField>("tfAccuracyLabel");
-        tfAccuracyScore = (TextField)mcPopupReward.getChildByName<TextField>("tfAccuracyScore");
-        tfAccuracyValue = (TextField)mcPopupReward.getChildByName<TextField>("tfAccuracyValue");
-        tfEnergySavedLabel = (TextField)mcPopupReward.getChildByName<TextField>("tfEnergySavedLabel");
-        tfEnergySavedScore = (TextField)mcPopupReward.getChildByName<TextField>("tfEnergySavedScore");
-        tfDifficultyBonusLabel = (TextField)mcPopupReward.getChildByName<TextField>("tfDifficultyBonusLabel");
-        tfDifficultyBonusValue = (TextField)mcPopupReward.getChildByName<TextField>("tfDifficultyBonusValue");
-        tfTotalScoreLabel = (TextField)mcPopupReward.getChildByName<TextField>("tfTotalScoreLabel");
-        tfTotalScore = (TextField)mcPopupReward.getChildByName<TextField>("tfTotalScore");
-        btContinue = (MovieClip)mcPopupReward.getChildByName<MovieClip>("btContinuePopup");
+        tfCurrentScoreLabel = mcPopupReward.getChildByName<TextField>("tfCurrentScoreLabel");
+        tfCurrentScore = mcPopupReward.getChildByName<TextField>("tfCurrentScore");
+        tfAccuracyLabel = mcPopupReward.getChildByName<TextField>("tfAccuracyLabel");
+        tfAccuracyScore = mcPopupReward.getChildByName<TextField>("tfAccuracyScore");
+        tfAccuracyValue = mcPopupReward.getChildByName<TextField>("tfAccuracyValue");
+        tfEnergySavedLabel = mcPopupReward.getChildByName<TextField>("tfEnergySavedLabel");
+        tfEnergySavedScore = mcPopupReward.getChildByName<TextField>("tfEnergySavedScore");
+        tfDifficultyBonusLabel = mcPopupReward.getChildByName<TextField>("tfDifficultyBonusLabel");
+        tfDifficultyBonusValue = mcPopupReward.getChildByName<TextField>("tfDifficultyBonusValue");
+        tfTotalScoreLabel = mcPopupReward.getChildByName<TextField>("tfTotalScoreLabel");
+        tfTotalScore = mcPopupReward.getChildByName<TextField>("tfTotalScore");
+        btContinue = mcPopupReward.getChildByName<MovieClip>("btContinuePopup");
         
         SetupButton(btContinue, OnNegativeRewardBtContinueRelease);
         
@@ -121,11 +121,11 @@ public partial class AS2_Interface : FiniteStateMachine {
         
         // Set Artworks
         mcYouHave = mcPopupReward.getChildByName<MovieClip>("mcYouHave");
-        tfYouhave = (TextField)mcYouHave.getChildByName<TextField>("tfYouhave");
+        tfYouhave = mcYouHave.getChildByName<TextField>("tfYouhave");
         tfYouhave.text = playerData.GetTotalScore().ToString();
         
         mcYouHaveDiamonds = mcPopupReward.getChildByName<MovieClip>("mcYouHaveDiamonds");
-        tfYouhaveDiamonds = (TextField)mcYouHaveDiamonds.getChildByName<TextField>("tfYouhave");
+        tfYouhaveDiamonds = mcYouHaveDiamonds.getChildByName<TextField>("tfYouhave");
         tfYouhaveDiamonds.text = playerData.GetTotalGems().ToString();
         
         int newScore = gameManager.Score + playerData.GetTotalScore();
@@ -291,7 +291,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 		InitThinkMC();
 		
 		// Get child
-		mcPopupReward = (MovieClip)mcIngame.getChildByName<MovieClip>("mcPopupReward");
+		mcPopupReward = mcIngame.getChildByName<MovieClip>("mcPopupReward");
 		mcPopupReward.visible = false;
 		
 		offgameSoundsManager.SendMessage("StopMusic");
@@ -378,10 +378,10 @@ public partial class AS2_Interface : FiniteStateMachine {
 		// Init weapons styles
 		currentWeapon = new IngameWeapon(mcIngame.getChildByName<MovieClip>("mcWeapon1"), currentSelection, WeaponKind.Primary);
 		
-		((TextField)((MovieClip)((MovieClip)mcIngame.getChildByName<MovieClip>("mcNavBarIngame")).getChildByName<MovieClip>("mcLabel")).getChildByName<TextField>("tfLabel")).colorTransform = isArea51 ? new Color(0.3530f, 0.0510f, 0.3686f) : new Color(0.6510f, 0.9490f, 0.1765f);
-		((TextField)((MovieClip)((MovieClip)mcIngame.getChildByName<MovieClip>("mcNavBarIngame")).getChildByName<MovieClip>("mcLabel")).getChildByName<TextField>("tfLabel")).alpha = isArea51 ? 0.50f : 0.40f;
+		mcIngame.getChildByName<MovieClip>("mcNavBarIngame").getChildByName<MovieClip>("mcLabel").getChildByName<TextField>("tfLabel").colorTransform = isArea51 ? new Color(0.3530f, 0.0510f, 0.3686f) : new Color(0.6510f, 0.9490f, 0.1765f);
+		mcIngame.getChildByName<MovieClip>("mcNavBarIngame").getChildByName<MovieClip>("mcLabel").getChildByName<TextField>("tfLabel").alpha = isArea51 ? 0.50f : 0.40f;
 		
-		((MovieClip)((MovieClip)mcIngame.getChildByName<MovieClip>("mcNavBarIngame")).getChildByName<MovieClip>("mcLabel")).getChildByName<MovieClip>("mcPauseGlow").visible = false;
+		mcIngame.getChildByName<MovieClip>("mcNavBarIngame").getChildByName<MovieClip>("mcLabel").getChildByName<MovieClip>("mcPauseGlow").visible = false;
 		
 		// New game manager session
 		gameManager.SendMessage("NewSession");
@@ -402,7 +402,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 		// Localize
 		halfWayPassed = false;
 		
-		localizationUtils.AddTranslationText(((TextField)((MovieClip)((MovieClip)mcIngame.getChildByName<MovieClip>("mcNavBarIngame")).getChildByName<MovieClip>("mcLabel")).getChildByName<TextField>("tfLabel")), "{ingame_pause_suggest}");
+		localizationUtils.AddTranslationText(mcIngame.getChildByName<MovieClip>("mcNavBarIngame").getChildByName<MovieClip>("mcLabel").getChildByName<TextField>("tfLabel"), "{ingame_pause_suggest}");
 
         LevelRoot.Instance.BroadcastMessage("IngameStarted", SendMessageOptions.DontRequireReceiver);
         
@@ -528,28 +528,28 @@ public partial class AS2_Interface : FiniteStateMachine {
     
     public void InitIngamePopup()
     {
-        mcPopupIngame = (MovieClip)mcIngame.getChildByName<MovieClip>("mcPopupIngame");
+        mcPopupIngame = mcIngame.getChildByName<MovieClip>("mcPopupIngame");
         mcPopupIngame.gotoAndStop("paused");
         
-        btPlayPopup = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btPlayPopup");
+        btPlayPopup = mcPopupIngame.getChildByName<MovieClip>("btPlayPopup");
         SetupButton(btPlayPopup, OnBtPopupRelease);
         
-        btHelpPopup = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btHelpPopup");
+        btHelpPopup = mcPopupIngame.getChildByName<MovieClip>("btHelpPopup");
         SetupButton(btHelpPopup, OnBtPopupRelease);
         
-        btSoundOnPopup = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btSoundOnPopup");
+        btSoundOnPopup = mcPopupIngame.getChildByName<MovieClip>("btSoundOnPopup");
         SetupButton(btSoundOnPopup, OnBtPopupRelease);
         
-        btSoundOffPopup = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btSoundOffPopup");
+        btSoundOffPopup = mcPopupIngame.getChildByName<MovieClip>("btSoundOffPopup");
         SetupButton(btSoundOffPopup, OnBtPopupRelease);
         
-        btMenuPopup = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btMenuPopup");
+        btMenuPopup = mcPopupIngame.getChildByName<MovieClip>("btMenuPopup");
         SetupButton(btMenuPopup, OnBtPopupRelease);
         
-        btInputKeyboard = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btInputKeyboard");
+        btInputKeyboard = mcPopupIngame.getChildByName<MovieClip>("btInputKeyboard");
         SetupToggleButton(btInputKeyboard, OnToggleBtPopupRelease);
         
-        btInputMouse = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btInputMouse");
+        btInputMouse = mcPopupIngame.getChildByName<MovieClip>("btInputMouse");
         SetupToggleButton(btInputMouse, OnToggleBtPopupRelease);
         
         btInputKeyboard.gotoAndStop(playerData.IsKeyboardInput() ? "dn" : "up");
@@ -559,8 +559,8 @@ public partial class AS2_Interface : FiniteStateMachine {
         btSoundOffPopup.visible = !SoundsManager.Instance.SoundsActive;
         
         mcPopupIngame.gotoAndStop("quit");
-        btYes = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btYes");
-        btNo = (MovieClip)mcPopupIngame.getChildByName<MovieClip>("btNo");
+        btYes = mcPopupIngame.getChildByName<MovieClip>("btYes");
+        btNo = mcPopupIngame.getChildByName<MovieClip>("btNo");
         SetupButton(btYes, OnBtPopupRelease);
         SetupButton(btNo, OnBtPopupRelease);
         

@@ -454,8 +454,8 @@ public partial class AS2_Interface : FiniteStateMachine
 		UnityEngine.Debug.Log("FADE IN");
 		MovieClip blackFade = new MovieClip("Flash/Utils.swf:mcBlackFadeClass");
 		stage.addChild(blackFade);
-		blackFade.scaleX = (float)Screen.width / (float)blackFade.width;
-		blackFade.scaleY = (float)Screen.height / (float)blackFade.height;
+		blackFade.scaleX = (float)Screen.width / blackFade.width;
+		blackFade.scaleY = (float)Screen.height / blackFade.height;
 		blackFade.gotoAndPlay("fadein");
 		blackFade.addFrameScript("fadeout", delegate
 		{
@@ -469,8 +469,8 @@ public partial class AS2_Interface : FiniteStateMachine
 		UnityEngine.Debug.Log("FADE OUT");
 		MovieClip blackFade = new MovieClip("Flash/Utils.swf:mcBlackFadeClass");
 		stage.addChild(blackFade);
-		blackFade.scaleX = (float)Screen.width / (float)blackFade.width;
-		blackFade.scaleY = (float)Screen.height / (float)blackFade.height;
+		blackFade.scaleX = (float)Screen.width / blackFade.width;
+		blackFade.scaleY = (float)Screen.height / blackFade.height;
 		blackFade.gotoAndPlay("fadeout");
 		blackFade.addFrameScript("fadein", delegate
 		{

@@ -391,7 +391,7 @@ public partial class AS2_Interface : FiniteStateMachine
 		InitOffgame("reward");
 		InitOffgameHelp();
 	
-		(mcPopupOffgame.getChildByName<MovieClip>("mcWoodRight") as Sprite).mouseEnabled = false;
+		mcPopupOffgame.getChildByName<MovieClip>("mcWoodRight").mouseEnabled = false;
 
 		MovieClip mcRewardAnim = mcPopupOffgame.getChildByName<MovieClip>("mcRewardAnim");
 		

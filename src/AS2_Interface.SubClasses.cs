@@ -551,7 +551,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 
 		mc.gotoAndStop("up");
 
-		int helpCurrentPageIncrement = ((pumpkin.display.DisplayObject)mc).name.Equals("btHelpRight") ? 1 : -1;
+		int helpCurrentPageIncrement = mc.name.Equals("btHelpRight") ? 1 : -1;
 		helpCurrentPage += helpCurrentPageIncrement;
 		helpCurrentPage = Mathf.Clamp(helpCurrentPage, 1, 3);
 

@@ -199,8 +199,8 @@ public class BaseAnimations : MonoBehaviour
 		character = gameObject.GetComponent<Character>();
 		fsm = new AnimationsFSM(this, playerAnimation);
 		
-		npcsManager = GameObject.FindGameObjectWithTag("NPCsManager").GetComponent<NPCsManager>() as NPCsManager;
-		weaponsManager = GameObject.FindGameObjectWithTag("WeaponsManager").GetComponent<WeaponsManager>() as WeaponsManager;
+		npcsManager = GameObject.FindGameObjectWithTag("NPCsManager").GetComponent<NPCsManager>();
+		weaponsManager = GameObject.FindGameObjectWithTag("WeaponsManager").GetComponent<WeaponsManager>();
 		
 		isTimeout = false;
 	}

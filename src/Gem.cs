@@ -174,7 +174,7 @@ public class Gem : MonoBehaviour
         {
             float newBlinkTime = 0.46f;
 
-            newBlinkTime -= (float)activeTime * 0.024f;
+            newBlinkTime -= activeTime * 0.024f;
 
             if (gemShown)
             {

@@ -195,7 +195,7 @@ public class HairManager : MonoBehaviour {
     }
 
     protected void LogPoolStatus(HairPool thePool) {
-        int free = (int) thePool.pool.Count;
+        int free = thePool.pool.Count;
         int freeFreeFree = 0;
         int notFreeFree = 0;
         for (int i=0; i<thePool.pool.Count; i++) {
