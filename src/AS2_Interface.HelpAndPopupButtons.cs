@@ -249,7 +249,7 @@ public partial class AS2_Interface : FiniteStateMachine
 
             case "btControlsPlay":
                 {
-                    string name = RemovePopup();
+                    RemovePopup();
 
                     ShowPopup("tutorial");
                 }

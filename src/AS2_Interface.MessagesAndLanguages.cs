@@ -218,8 +218,6 @@ public partial class AS2_Interface : FiniteStateMachine
 		mcLangFlags.addEventListener(MouseEvent.CLICK, OnFlagsClick);
 		mcLangFlags.addEventListener(MouseEvent.MOUSE_ENTER, OnLangEnter);
 		mcLangFlags.addEventListener(MouseEvent.MOUSE_LEAVE, OnLangLeave);
-		_ = Localizations.Instance.currentLanguage;
-		_ = Localizations.Instance.mcLanguage;
 		bool flag = !Localizations.Instance.CheckValidLanguage(Localizations.Instance.mcLanguage).Equals("en");
 		switch (langSelType)
 		{

@@ -36,8 +36,7 @@ public class BossBombsManager : MonoBehaviour {
 		
 		Vector3 targetPos = playerRef.transform.position + new Vector3(0, 0, 0);
 		
-		float clampMinZ = Mathf.Max( targetPos.z, bottomLeft.z + 0.5f );
-		targetPos.z = clampMinZ;
+		targetPos.z = Mathf.Max( targetPos.z, bottomLeft.z + 0.5f );
 		
 		// get the first child (bomb) available, and shoot it
 		for( int i=transform.childCount-1; i>=0; i-- ) {

@@ -131,9 +131,7 @@ public class Character : MonoBehaviour {
 			}
 			else
 			{
-				float mult = 1f;
-
-				characterVelocity = steeringAgentComp.m_wantedVelocity * mult;
+				characterVelocity = steeringAgentComp.m_wantedVelocity;
 			}
 		}
 	}
@@ -515,9 +513,8 @@ public class Character : MonoBehaviour {
 		bool shieldInvul = characterClass == CharacterClasses.Shielder && hasShield && (hitData.weaponType != WeaponsManager.WeaponTypes.Grenades
 			&& hitData.weaponType != WeaponsManager.WeaponTypes.Mines
 			&& hitData.weaponType != WeaponsManager.WeaponTypes.Bazooka && !burnerPush);
-		bool invul = isInvul;
 
-		return shieldInvul || invul;
+		return shieldInvul || isInvul;
 	}
 
 	void OnNotifyHit( MovelistManager.HitData hitData )

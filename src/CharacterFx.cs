@@ -38,12 +38,12 @@ public class CharacterFx : MonoBehaviour {
 		}
 		
 		if (fxName == null) return;
-		bool fxPlayed = fxManager.PlayCharacterFx(chara, this, fxName);
+		fxManager.PlayCharacterFx(chara, this, fxName);
 	}
 
 	private	void OnNotifyHasBlocked (MovelistManager.HitData hitData) {
 		string fxName = "Block";
-		bool fxPlayed = fxManager.PlayCharacterFx(chara, this, fxName);
+		fxManager.PlayCharacterFx(chara, this, fxName);
 	}
 
 }

@@ -974,8 +974,7 @@ public class NPC_AI_Behaviour : MonoBehaviour
 
             if(chargeOrThrow && !character.IsFrozen)
             {
-                var dirToTarget = character.ToTargetDir;
-                wantedDirection = dirToTarget;
+                wantedDirection = character.ToTargetDir;
 
                 var dt = TimeManager.Instance.MasterSource.DeltaTime;
                 direction = Vector3.RotateTowards(direction, wantedDirection, dt * 40.0f, 0.0f);

@@ -533,9 +533,7 @@ public class NPCsManager : MonoBehaviour {
 	
 	private int HowManyGirlsGrabbed()
 	{
-		int count = 0;
-		
-		return count;
+		return 0;
 	}
 	
 	private void OnExitGame()

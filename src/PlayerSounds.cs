@@ -327,8 +327,7 @@ public class PlayerSounds : MonoBehaviour
 				break;
 			case PlayerSounds.PlayerSoundType.Hit:
 			{
-				int num = UnityEngine.Random.Range(0, 1000) % this.hit.Length;
-				freeSource.clip = this.hit[num];
+				freeSource.clip = this.hit[UnityEngine.Random.Range(0, 1000) % this.hit.Length];
 				break;
 			}
 			case PlayerSounds.PlayerSoundType.Block:

@@ -263,8 +263,7 @@ public class Projectile : MonoBehaviour {
 		MovelistManager.HitData hitData = CreateHitData();
 		
 		if(currentWeaponData.weaponType == WeaponsManager.WeaponTypes.AlienBlaster){
-			float dmg = hitData.moveData.damage*(-0.65f + ammoMdl.transform.localScale.x*5.3f);
-			hitData.moveData.damage = dmg;
+			hitData.moveData.damage = hitData.moveData.damage*(-0.65f + ammoMdl.transform.localScale.x*5.3f);
 		}
 		if(currentWeaponData.weaponType == WeaponsManager.WeaponTypes.Bazooka || IsBigBlaster()){
 			Vector3 center;
