@@ -442,7 +442,7 @@ public partial class AS2_Interface : FiniteStateMachine
 		mcSpecialBar.getChildByName<MovieClip>("mcSpecialBar").scaleX = rageValue * 0.01f;
 		specialFlyerSent = false;
 		
-		if(rageValue >= 100)
+		if(rageValue >= RageController.MAX_SPECIAL_VALUE)
 		{
 			mcSpecialBar.getChildByName<MovieClip>("mcBarSpecialIcon").play();
 		}

@@ -220,7 +220,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 				PlayerPrefs.SetInt("record" + i, difficultiesRecords[i] = 0);
 			}
 
-			for (int j = 0; j < 9; j++) {
+			for (int j = 0; j < (int)WeaponsManager.WeaponTypes.MaxWeaponTypes; j++) {
 				interfaces.GetWeaponDatas()[(WeaponsManager.WeaponTypes)j].Reset();
 			}
 		}
@@ -288,7 +288,7 @@ public partial class AS2_Interface : FiniteStateMachine {
 				PlayerPrefs.SetInt("record" + i, difficultiesRecords[i]);
 			}
 
-			for (int j = 0; j < 9; j++) {
+			for (int j = 0; j < (int)WeaponsManager.WeaponTypes.MaxWeaponTypes; j++) {
 				interfaces.GetWeaponDatas()[(WeaponsManager.WeaponTypes)j].Save();
 			}
 

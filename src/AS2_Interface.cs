@@ -117,7 +117,7 @@ public partial class AS2_Interface : FiniteStateMachine {
     protected MovieClip mcWoodPanelAnim;
     protected AS2_Interface.ShopButton[] btDiffs = new AS2_Interface.ShopButton[4];
     protected AS2_Interface.ShopButton[] btMaps = new AS2_Interface.ShopButton[6];
-    protected AS2_Interface.ShopWeapon[] shopWeapon = new AS2_Interface.ShopWeapon[9];
+    protected AS2_Interface.ShopWeapon[] shopWeapon = new AS2_Interface.ShopWeapon[(int)WeaponsManager.WeaponTypes.MaxWeaponTypes];
     protected MovieClip mcMapsClip;
     
     protected MovieClip btMapPrev;
@@ -414,7 +414,7 @@ public partial class AS2_Interface : FiniteStateMachine {
         return weapons;
     }
     private void InitWeaponDatas() {
-        for (int i = 0; (i < 9); i++) {
+        for (int i = 0; (i < (int)WeaponsManager.WeaponTypes.MaxWeaponTypes); i++) {
             AS2_Interface.WeaponData weaponData = new AS2_Interface.WeaponData(((WeaponsManager.WeaponTypes)(i)));
             switch (((WeaponsManager.WeaponTypes)(i))) {
                 case WeaponsManager.WeaponTypes.Pistol:

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
 	public class EngineTests
 	{
-		const float Frame = 1f / 30f;
+		const float Frame = Host.GamePlayer.FrameTime;
 
 		[Fact]
 		public void TheClockAdvancesEachFrameAndStandsStillWhilePaused()
