@@ -218,12 +218,12 @@ public partial class AS2_Interface : FiniteStateMachine
 		mcLangFlags.addEventListener(MouseEvent.CLICK, OnFlagsClick);
 		mcLangFlags.addEventListener(MouseEvent.MOUSE_ENTER, OnLangEnter);
 		mcLangFlags.addEventListener(MouseEvent.MOUSE_LEAVE, OnLangLeave);
-		bool flag = !Localizations.Instance.CheckValidLanguage(Localizations.Instance.mcLanguage).Equals("en");
+		bool isSupportedNonEnglish = !Localizations.Instance.CheckValidLanguage(Localizations.Instance.mcLanguage).Equals("en");
 		switch (langSelType)
 		{
 		case LangSelectorType.mono:
 			mcLanguageSelectorModule.visible = Localizations.Instance.mcLanguage != "en";
-			mcLanguageSelectorModule.visible = flag;
+			mcLanguageSelectorModule.visible = isSupportedNonEnglish;
 			if (Localizations.Instance.currentLanguage != Localizations.Instance.mcLanguage)
 			{
 				mcLangFlags.gotoAndStop(Localizations.Instance.mcLanguage.ToUpper());
@@ -237,7 +237,7 @@ public partial class AS2_Interface : FiniteStateMachine
 			{
 				break;
 			}
-			if (Localizations.Instance.mcLanguage != "en" && flag)
+			if (Localizations.Instance.mcLanguage != "en" && isSupportedNonEnglish)
 			{
 				StartCoroutine(LaunchLangEvent(aftersunset2_non_en));
 				languageEventsCounter++;
@@ -308,14 +308,14 @@ public partial class AS2_Interface : FiniteStateMachine
 
 	private void MultilanguageExec()
 	{
-		if (Input.GetMouseButtonDown(0) && langSelType == LangSelectorType.menu && !NotLangSelected() && !mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible)
+		if (Input.GetMouseButtonDown(0) && langSelType == LangSelectorType.menu && !IsAnyLangHovered() && !mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible)
 		{
 			mcFlagMenuAnim.gotoAndStop("end");
 			mcFlagMenuAnim.visible = false;
 		}
 	}
 
-	private bool NotLangSelected()
+	private bool IsAnyLangHovered()
 	{
 		bool result = false;
 		for (int i = 0; i < mcLang.Length; i++)
@@ -335,9 +335,9 @@ public partial class AS2_Interface : FiniteStateMachine
 			return;
 		}
 		MovieClip movieClip = evt.currentTarget as MovieClip;
-		int num = Array.IndexOf(mcLang, movieClip);
-		Localizations.Instance.currentLanguage = mcLang[num].currentLabel.ToLower();
-		mcLangFlags.gotoAndStop(mcLang[num].currentLabel.ToUpper());
+		int langIndex = Array.IndexOf(mcLang, movieClip);
+		Localizations.Instance.currentLanguage = mcLang[langIndex].currentLabel.ToLower();
+		mcLangFlags.gotoAndStop(mcLang[langIndex].currentLabel.ToUpper());
 		if (langSelType == LangSelectorType.menu)
 		{
 			mcFlagMenuAnim.gotoAndPlay("stop");
@@ -352,7 +352,7 @@ public partial class AS2_Interface : FiniteStateMachine
 			mcFlagPopup.visible = false;
 			disableInputForLang = false;
 		}
-		Localizations.Instance.changeLanguage(mcLang[num].currentLabel.ToLower());
+		Localizations.Instance.changeLanguage(mcLang[langIndex].currentLabel.ToLower());
 		mcLangFlags.getChildByName<MovieClip>("mcFlagOver").visible = false;
 	}
 

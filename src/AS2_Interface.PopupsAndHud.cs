@@ -213,21 +213,21 @@ public partial class AS2_Interface : FiniteStateMachine
 
 	private void RemoveAllPopupsExceptTutorial()
 	{
-        string tutorialPath = null;
-        string path = null; 
-        while ((path = RemovePopup()) != null)
+        string tutorialPopup = null;
+        string popup = null; 
+        while ((popup = RemovePopup()) != null)
 		{
-			if (IsAPopupTutorial(path)|| IsAPopupControls(path) )
+			if (IsAPopupTutorial(popup)|| IsAPopupControls(popup) )
             {
-                tutorialPath = path;
+                tutorialPopup = popup;
             }
 		}
         
         Debug.Log("REMOVE ALL POPUPS EXCEPT TUTORIAL");
         
-        if (tutorialPath != null)
+        if (tutorialPopup != null)
         {
-		    ShowPopup(tutorialPath);
+		    ShowPopup(tutorialPopup);
         }
 	}
 	#endregion
@@ -380,8 +380,8 @@ public partial class AS2_Interface : FiniteStateMachine
 	public void OnHealthChanged(float health)
 	{
 		float healthEachLife = playerHealth.MaxHealthValue / mcLife.Length;
-		float lifesLose = health / healthEachLife;
-		int intHealth = (int)lifesLose;
+		float lifesLeft = health / healthEachLife;
+		int intHealth = (int)lifesLeft;
 		
 		int lifes = mcLife.Length - 1 - intHealth;
 

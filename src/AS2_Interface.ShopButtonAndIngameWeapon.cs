@@ -34,8 +34,8 @@ public partial class AS2_Interface : FiniteStateMachine
             interfaces.DisableButton(mc);
             mc.gotoAndStop("up");
             mc.addEventListener(MouseEvent.CLICK, new EventDispatcher.EventCallback(OnShopBtClick));
-            mc.addEventListener(MouseEvent.MOUSE_LEAVE, new EventDispatcher.EventCallback(OnShopBtEnter));
-            mc.addEventListener(MouseEvent.MOUSE_ENTER, new EventDispatcher.EventCallback(OnShopBtLeave));
+            mc.addEventListener(MouseEvent.MOUSE_LEAVE, new EventDispatcher.EventCallback(OnShopBtLeave));
+            mc.addEventListener(MouseEvent.MOUSE_ENTER, new EventDispatcher.EventCallback(OnShopBtEnter));
 
             if (btnType == ButtonType.Map)
             {
@@ -148,7 +148,7 @@ public partial class AS2_Interface : FiniteStateMachine
             interfaces.UpdateShopsButtons(ButtonType.Map, false);
         }
 
-        private void OnShopBtEnter(CEvent evt)
+        private void OnShopBtLeave(CEvent evt)
         {			
 			MovieClip movieClip = (MovieClip)evt.currentTarget;
             SetRolloverOptionsVisibility(false);
@@ -162,7 +162,7 @@ public partial class AS2_Interface : FiniteStateMachine
 			SetRolloverOptionsVisibility(false);
         }
 
-        private void OnShopBtLeave(CEvent evt)
+        private void OnShopBtEnter(CEvent evt)
         {
             MovieClip movieClip = (MovieClip)evt.currentTarget;
             SetRolloverOptionsVisibility(true);
@@ -216,7 +216,7 @@ public partial class AS2_Interface : FiniteStateMachine
 
                 if (available)
                 {
-                    uint hsMap = (uint)myNum;
+                    uint hsDiffIndex = (uint)myNum;
                     string hsDiff = String.Empty;
 
                     switch (myNum)
@@ -237,7 +237,7 @@ public partial class AS2_Interface : FiniteStateMachine
                             break;
                     }
 
-                    GameObject.FindGameObjectWithTag("GameManagers").SendMessage("ShowHighscores", new NorronorAPIManager.HighscoreData(hsMap + 1, hsDiff));
+                    GameObject.FindGameObjectWithTag("GameManagers").SendMessage("ShowHighscores", new NorronorAPIManager.HighscoreData(hsDiffIndex + 1, hsDiff));
                 }
             }
         }

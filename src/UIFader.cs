@@ -74,10 +74,10 @@ public class UIFader : MonoBehaviour
 		}
 		this.fadeOverlay = new MovieClip("Flash/Utils.swf:mcBlackFadeSpriteClass");
 		this.fadeOverlay.visible = true;
-		float num = (float)Screen.width / this.stage.scaleX;
-		float num2 = (float)Screen.height / this.stage.scaleY;
-		this.fadeOverlay.scaleX = num * 1.5f / this.fadeOverlay.width;
-		this.fadeOverlay.scaleY = num2 * 1.5f / this.fadeOverlay.height;
+		float stageWidth = (float)Screen.width / this.stage.scaleX;
+		float stageHeight = (float)Screen.height / this.stage.scaleY;
+		this.fadeOverlay.scaleX = stageWidth * 1.5f / this.fadeOverlay.width;
+		this.fadeOverlay.scaleY = stageHeight * 1.5f / this.fadeOverlay.height;
 		this.stage.addChild(this.fadeOverlay);
 	}
 
@@ -101,9 +101,9 @@ public class UIFader : MonoBehaviour
 			if (this.fadeEndTime > this.fadeStartTime)
 			{
 				float realtimeSinceStartup = Time.realtimeSinceStartup;
-				float num = Mathf.Clamp01((realtimeSinceStartup - this.fadeStartTime) / (this.fadeEndTime - this.fadeStartTime));
-				float num2 = 1f - num;
-				this.fadeOverlay.alpha = this.fadeStartValue * num2 + this.fadeEndValue * num;
+				float progress = Mathf.Clamp01((realtimeSinceStartup - this.fadeStartTime) / (this.fadeEndTime - this.fadeStartTime));
+				float remaining = 1f - progress;
+				this.fadeOverlay.alpha = this.fadeStartValue * remaining + this.fadeEndValue * progress;
 				if (realtimeSinceStartup > this.fadeEndTime)
 				{
 					this.fadeOverlay.alpha = this.fadeEndValue;
