@@ -195,14 +195,14 @@ public class HairManager : MonoBehaviour {
     }
 
     protected void LogPoolStatus(HairPool thePool) {
-        int free = thePool.pool.Count;
-        int freeFreeFree = 0;
-        int notFreeFree = 0;
+        int total = thePool.pool.Count;
+        int freeCount = 0;
+        int usedCount = 0;
         for (int i=0; i<thePool.pool.Count; i++) {
             if (thePool.pool[i].isFree) {
-                freeFreeFree++;
+                freeCount++;
             } else {
-                notFreeFree++;
+                usedCount++;
             }
         }
     }

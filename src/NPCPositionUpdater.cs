@@ -104,8 +104,8 @@ public class NPCPositionUpdater : MonoBehaviour {
 		
 		this.screenPosition = this.mainCamera.WorldToScreenPoint( this.gameObject.transform.position );
 		
-		bool screenOutLeft = screenPosition.x > Screen.width;
-		bool screenOutRight = screenPosition.x < 0;
+		bool screenOutRight = screenPosition.x > Screen.width;
+		bool screenOutLeft = screenPosition.x < 0;
 		
 		bool screenOutUp = screenPosition.y > Screen.height;
 		bool screenOutDown = screenPosition.y < 0;

@@ -30,23 +30,23 @@ public class NPCSoundsSetupper : MonoBehaviour {
   		}
 	}
 	
-	public void GetNPCSounds(NPCSounds npcs)
+	public void GetNPCSounds(NPCSounds npcSounds)
 	{
-		Character c = npcs.gameObject.GetComponent<Character>();
+		Character c = npcSounds.gameObject.GetComponent<Character>();
 		switch ( c.characterClass ) {
 			case Character.CharacterClasses.Zombie:
 			case Character.CharacterClasses.Exploder:
 			case Character.CharacterClasses.Runner: {
-				npcs.death = npcDeath[deathCounter++ % npcDeath.Length];
-				npcs.attack = npcAttack[attackCounter++ % npcAttack.Length];
-				npcs.walking = npcWalkings[walkingCounter++ % npcWalkings.Length];
+				npcSounds.death = npcDeath[deathCounter++ % npcDeath.Length];
+				npcSounds.attack = npcAttack[attackCounter++ % npcAttack.Length];
+				npcSounds.walking = npcWalkings[walkingCounter++ % npcWalkings.Length];
 				break;
 			}
 		}
 		
 		switch ( c.characterClass ) {
 			case Character.CharacterClasses.Exploder: {
-				npcs.explosion = zombieExplosion;
+				npcSounds.explosion = zombieExplosion;
 				break;
 			}
 		}
@@ -54,10 +54,10 @@ public class NPCSoundsSetupper : MonoBehaviour {
 		switch ( c.characterClass ) {
 			case Character.CharacterClasses.BigZombie:
 			case Character.CharacterClasses.Thrower: {
-				npcs.death = bossDeath[bossDeathCounter++ % bossDeath.Length];
-				npcs.attack = bossAttack[bossAttackCounter++ % bossAttack.Length];
+				npcSounds.death = bossDeath[bossDeathCounter++ % bossDeath.Length];
+				npcSounds.attack = bossAttack[bossAttackCounter++ % bossAttack.Length];
 				
-				npcs.walking = bossWalkings[bossWalkingCounter++ % bossWalkings.Length];
+				npcSounds.walking = bossWalkings[bossWalkingCounter++ % bossWalkings.Length];
 				break;
 			}
 		}

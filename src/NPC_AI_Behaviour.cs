@@ -1014,9 +1014,9 @@ public class NPC_AI_Behaviour : MonoBehaviour
 
 			var targetAttackingNow = (humanCharacterRef.IsAttacking || humanCharacterRef.IsAttackingCharge) &&
 										 character.DistanceFromPlayer < 2f;
-            bool isLastHitWalllHitted = (totalTime - character.LastBlockedHitTime < 0.5f) && character.IsBlockLoop &&
+            bool hasJustBlockedAttackThree = (totalTime - character.LastBlockedHitTime < 0.5f) && character.IsBlockLoop &&
                                        (character.LastBlockedHitData.moveData.moveType == R.MoveTypes.attackThree);
-            if(isLastHitWalllHitted)
+            if(hasJustBlockedAttackThree)
 			{
                 npcAIComp.gameObject.SendMessage("CounterAttack");
                 return;

@@ -247,16 +247,16 @@ public class NPCsManager : MonoBehaviour {
 			return t - lastBossAttackFinishTime > tauntInterval;			
 		}
 		
-		float time = 2.0f;
-		return t - lastAttackToPlayerTime > time;
+		float attackInterval = 2.0f;
+		return t - lastAttackToPlayerTime > attackInterval;
 
 	}
 	
 	public bool CanAttackPianist()
 	{
 		float t = TimeManager.Instance.MasterSource.TotalTime;
-		float time = 2.0f;
-		return t - lastAttackToPianistTime > time;
+		float attackInterval = 2.0f;
+		return t - lastAttackToPianistTime > attackInterval;
 	}
 	
 	public int EnemiesOnPlayerCount()
@@ -458,9 +458,9 @@ public class NPCsManager : MonoBehaviour {
 		}
 		
 		
-		Vector3 movHa = new Vector3(Random.Range(0,1000)%10*0.4f*dir,0,Random.Range(0,1000)%10*0.4f*dir2);
+		Vector3 spawnOffset = new Vector3(Random.Range(0,1000)%10*0.4f*dir,0,Random.Range(0,1000)%10*0.4f*dir2);
 		
-		c.transform.position+= movHa;
+		c.transform.position+= spawnOffset;
 		
 		return c;	
 	}
@@ -477,50 +477,50 @@ public class NPCsManager : MonoBehaviour {
 		
 		for(int i = 0; i < ETargets.Length; i++)
 		{
-			float tmp = (npcPos - ETargets[i].transform.position).sqrMagnitude;
-			if(tmp<dis)
+			float sqrDist = (npcPos - ETargets[i].transform.position).sqrMagnitude;
+			if(sqrDist<dis)
 			{
-				dis = tmp;
+				dis = sqrDist;
 				tar = ETargets[i];
 			}
 		}
 		
 		for(int i = 0; i < WTargets.Length; i++)
 		{
-			float tmp = (npcPos - WTargets[i].transform.position).sqrMagnitude;
-			if(tmp<dis)
+			float sqrDist = (npcPos - WTargets[i].transform.position).sqrMagnitude;
+			if(sqrDist<dis)
 			{
-				dis = tmp;
+				dis = sqrDist;
 				tar = WTargets[i];
 			}
 		}
 		
 		for(int i = 0; i < STargets.Length; i++)
 		{
-			float tmp = (npcPos - STargets[i].transform.position).sqrMagnitude;
-			if(tmp<dis)
+			float sqrDist = (npcPos - STargets[i].transform.position).sqrMagnitude;
+			if(sqrDist<dis)
 			{
-				dis = tmp;
+				dis = sqrDist;
 				tar = STargets[i];
 			}
 		}
 		
 		for(int i = 0; i < SETargets.Length; i++)
 		{
-			float tmp = (npcPos - SETargets[i].transform.position).sqrMagnitude;
-			if(tmp<dis)
+			float sqrDist = (npcPos - SETargets[i].transform.position).sqrMagnitude;
+			if(sqrDist<dis)
 			{
-				dis = tmp;
+				dis = sqrDist;
 				tar = SETargets[i];
 			}
 		}
 				
 		for(int i = 0; i < SWTargets.Length; i++)
 		{
-			float tmp = (npcPos - SWTargets[i].transform.position).sqrMagnitude;
-			if(tmp<dis)
+			float sqrDist = (npcPos - SWTargets[i].transform.position).sqrMagnitude;
+			if(sqrDist<dis)
 			{
-				dis = tmp;
+				dis = sqrDist;
 				tar = SWTargets[i];
 			}
 		}

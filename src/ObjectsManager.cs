@@ -51,8 +51,8 @@ public class ObjectsManager : MonoBehaviour
             float maxAngleDiff = maxAngle;
             foreach (SAB2_Object bottle in levelBottles)
             {
-                bool res = bottle.objectState == SAB2_Object.ObjectStates.idle;
-                if (!res)
+                bool isIdle = bottle.objectState == SAB2_Object.ObjectStates.idle;
+                if (!isIdle)
                     continue;
 
                 //  verifica se é o mais próximo
@@ -75,8 +75,8 @@ public class ObjectsManager : MonoBehaviour
         float maxObjAngleDiff = maxAngle;
         foreach (SAB2_Object obj in levelObjects)
         {
-            bool res = obj.objectState == SAB2_Object.ObjectStates.idle;
-            if (!res)
+            bool isIdle = obj.objectState == SAB2_Object.ObjectStates.idle;
+            if (!isIdle)
                 continue;
 
             //  verifica se é o mais próximo
@@ -124,21 +124,21 @@ public class ObjectsManager : MonoBehaviour
 		SAB2_Object chosenObject = null;
 		
 		//  pega posição do personagem
-		Vector3 playerPos = npc.transform.position;
+		Vector3 npcPos = npc.transform.position;
 		
 		List<SAB2_Object> closeObjectsList = new List<SAB2_Object>();
 		List<SAB2_Object> farObjectsList = new List<SAB2_Object>();
 		
 		foreach( SAB2_Object obj in levelObjects )
 		{
-			bool res = obj.objectState == SAB2_Object.ObjectStates.idle && obj.AimedBy == null;
+			bool isFree = obj.objectState == SAB2_Object.ObjectStates.idle && obj.AimedBy == null;
 
-			if( !res )
+			if( !isFree )
 				continue;
 
 			Vector3 objPos = obj.transform.position;
 			
-			Vector3 difPos = playerPos - objPos;
+			Vector3 difPos = npcPos - objPos;
 			difPos.y = 0.0f;
 			
 			float distance = difPos.magnitude;
@@ -154,7 +154,7 @@ public class ObjectsManager : MonoBehaviour
 			{
 				Vector3 objPos = botle.transform.position;
 				
-				Vector3 difPos = playerPos - objPos;
+				Vector3 difPos = npcPos - objPos;
 				difPos.y = 0.0f;
 				
 				float distance = difPos.magnitude;
@@ -252,9 +252,9 @@ public class ObjectsManager : MonoBehaviour
 	{
 		foreach( SAB2_Object obj in levelObjects )
 		{
-			bool shouldContinue = obj.objectState == SAB2_Object.ObjectStates.idle;
+			bool isIdle = obj.objectState == SAB2_Object.ObjectStates.idle;
 
-			if( !shouldContinue )
+			if( !isIdle )
 				continue;
 				
 			Vector3 diffPos = obj.transform.position - position;
@@ -270,9 +270,9 @@ public class ObjectsManager : MonoBehaviour
     {
         foreach (SAB2_Object obj in levelObjects)
         {
-            bool shouldContinue = obj.objectState == SAB2_Object.ObjectStates.idle;
+            bool isIdle = obj.objectState == SAB2_Object.ObjectStates.idle;
 
-            if (!shouldContinue)
+            if (!isIdle)
                 continue;
 
             Vector3 diffPos = obj.transform.position - position;
@@ -289,9 +289,9 @@ public class ObjectsManager : MonoBehaviour
 		bool hasHit = false;
 		foreach( SAB2_Object obj in levelObjects )
 		{
-			bool shouldContinue = obj.objectState == SAB2_Object.ObjectStates.idle;
+			bool isIdle = obj.objectState == SAB2_Object.ObjectStates.idle;
 
-			if( !shouldContinue )
+			if( !isIdle )
 				continue;
 			
 			Vector3 diffPos = obj.transform.position - attackerPos;

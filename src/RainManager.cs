@@ -73,31 +73,31 @@ public class RainManager : MonoBehaviour
 	
 	private void Update() 
 	{
-		float currentTouch = TimeManager.Instance.MasterSource.TotalTime;
+		float now = TimeManager.Instance.MasterSource.TotalTime;
 		
-		if( nextThunderTime > 0.0f && currentTouch > nextThunderTime )
+		if( nextThunderTime > 0.0f && now > nextThunderTime )
 		{
-			nextThunderTime = currentTouch + 5.0f + Random.Range(0,1000)%8;
+			nextThunderTime = now + 5.0f + Random.Range(0,1000)%8;
 			PlayThunder();
 		}
 		
-		if( nextStopThunderTime > 0.0f && currentTouch > nextStopThunderTime )
+		if( nextStopThunderTime > 0.0f && now > nextStopThunderTime )
 		{
 			flashPlane.SetActiveRecursively( false );	
 			++flashCounts;
 			
 			if( flashCounts < maxFlashes )
-				nextFlashTime = currentTouch + 0.15f;
+				nextFlashTime = now + 0.15f;
 			
 			nextStopThunderTime = -1.0f;
 		}
 		
-		if( nextFlashTime > 0.0f && currentTouch > nextFlashTime )
+		if( nextFlashTime > 0.0f && now > nextFlashTime )
 		{
 			flashPlane.SetActiveRecursively( true );			
 			nextFlashTime = -1.0f;	
 			
-			nextStopThunderTime = currentTouch + 0.15f;
+			nextStopThunderTime = now + 0.15f;
 		}
 	}
 }

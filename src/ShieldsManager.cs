@@ -8,10 +8,10 @@ public class ShieldsManager : MonoBehaviour
 		// Let the sub-shield handle attaching itself if it's available
 		for (int i=transform.childCount-1;i>=0;--i)
 		{
-			Transform hatTr = transform.GetChild(i);
-			if (hatTr.name.Contains("Shield"))
+			Transform shieldTr = transform.GetChild(i);
+			if (shieldTr.name.Contains("Shield"))
 			{
-				hatTr.SendMessage("OnAttachShield", who);
+				shieldTr.SendMessage("OnAttachShield", who);
 				return;
 			}
 		}

@@ -78,18 +78,18 @@ public class SkinDamageFx : MonoBehaviour
 				this.flashingMaterials.Add(componentsInChildren[i].materials[j]);
 			}
 		}
-		MeshRenderer[] componentsInChildren2 = base.gameObject.GetComponentsInChildren<MeshRenderer>();
-		for (int k = 0; k < componentsInChildren2.Length; k++)
+		MeshRenderer[] meshRenderers = base.gameObject.GetComponentsInChildren<MeshRenderer>();
+		for (int k = 0; k < meshRenderers.Length; k++)
 		{
-			for (int l = 0; l < componentsInChildren2[k].materials.Length; l++)
+			for (int l = 0; l < meshRenderers[k].materials.Length; l++)
 			{
-				Material material2 = new Material(Shader.Find("Diffuse"));
-				material2.name = componentsInChildren2[k].materials[l].name;
-				material2.mainTexture = componentsInChildren2[k].materials[l].mainTexture;
-				Material[] materials2 = componentsInChildren2[k].materials;
-				materials2[l] = material2;
-				componentsInChildren2[k].materials = materials2;
-				this.flashingMaterials.Add(componentsInChildren2[k].materials[l]);
+				Material meshMaterial = new Material(Shader.Find("Diffuse"));
+				meshMaterial.name = meshRenderers[k].materials[l].name;
+				meshMaterial.mainTexture = meshRenderers[k].materials[l].mainTexture;
+				Material[] meshMaterials = meshRenderers[k].materials;
+				meshMaterials[l] = meshMaterial;
+				meshRenderers[k].materials = meshMaterials;
+				this.flashingMaterials.Add(meshRenderers[k].materials[l]);
 			}
 		}
 	}
@@ -157,14 +157,14 @@ public class SkinDamageFx : MonoBehaviour
 	private void ToggleDamageFlash_SwapMaterials()
 	{
 		MeshRenderer[] componentsInChildren = base.gameObject.GetComponentsInChildren<MeshRenderer>();
-		int num = 0;
+		int damageIndex = 0;
 		foreach (MeshRenderer meshRenderer in componentsInChildren)
 		{
 			for (int j = 0; j < meshRenderer.materials.Length; j++)
 			{
-				meshRenderer.materials[j].name = this.damageMaterials[num].name;
-				meshRenderer.materials[j] = this.damageMaterials[num];
-				num++;
+				meshRenderer.materials[j].name = this.damageMaterials[damageIndex].name;
+				meshRenderer.materials[j] = this.damageMaterials[damageIndex];
+				damageIndex++;
 			}
 		}
 	}
