@@ -93,18 +93,18 @@ public class GemPositionUpdater : MonoBehaviour
         }
         screenPosition = mainCamera.WorldToScreenPoint(gameObject.transform.position);
 
-        var isInHRange = screenPosition.x > Screen.width || screenPosition.x < 0;
-        var isInVRange = screenPosition.y > Screen.height || screenPosition.y < 0;
+        var isOutOfHRange = screenPosition.x > Screen.width || screenPosition.x < 0;
+        var isOutOfVRange = screenPosition.y > Screen.height || screenPosition.y < 0;
 
-        mcSideRadar.visible = isInHRange || isInVRange;
+        mcSideRadar.visible = isOutOfHRange || isOutOfVRange;
 
-        if (isInHRange)
+        if (isOutOfHRange)
         {
             mcSideRadar.rotation = 0f;
             mcSideRadar.x = Mathf.Clamp(screenPosition.x, 20, Screen.width - 20);
             mcSideRadar.y = Screen.height - screenPosition.y;
         }
-        if (isInVRange)
+        if (isOutOfVRange)
         {
             mcSideRadar.x = Mathf.Clamp(screenPosition.x, 20, Screen.width - 20);
             mcSideRadar.y = Mathf.Clamp(Screen.height - screenPosition.y, 0, Screen.height);

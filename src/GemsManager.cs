@@ -53,9 +53,9 @@ public class GemsManager : MonoBehaviour
     {
         float gameplayTime = TimeManager.Instance.MasterSource.TotalTime - gameManager.StartGameplayTime;
 
-        bool canSpawnAfter2MinuteAndHalf = gameplayTime > 2.5f * 60;
+        bool isAfter2MinutesAndHalf = gameplayTime > 2.5f * 60;
 
-        if (interfaces.State != AS2_Interface.IngamePage || canSpawnAfter2MinuteAndHalf)
+        if (interfaces.State != AS2_Interface.IngamePage || isAfter2MinutesAndHalf)
         {
             return;
         }

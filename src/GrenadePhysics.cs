@@ -84,10 +84,10 @@ public class GrenadePhysics : MonoBehaviour {
 		rigidbody.angularVelocity = Vector3.zero;
 		
 		float toTarget = (targetPos-transform.position).magnitude;
-		float randTimeToTarget = 0.9f + toTarget*0.055f;
+		float timeToTarget = 0.9f + toTarget*0.055f;
 		
 		rigidbody.useGravity = true;
-		Vector3 speed = calculateBestThrowSpeed( transform.position, targetPos, randTimeToTarget );
+		Vector3 speed = calculateBestThrowSpeed( transform.position, targetPos, timeToTarget );
 		rigidbody.AddForce( speed, ForceMode.VelocityChange );
 		
 	}	

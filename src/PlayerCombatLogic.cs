@@ -270,8 +270,8 @@ public class PlayerCombatLogic : MonoBehaviour
 			}
 		}
 		//2 CHOOSE HUMAN PLAYER TARGET
-		bool isHumanPlayerAbleToBeHit = humanPlayerRef.IsHeavyHitSafe || humanPlayerRef.IsDoingSpecialMove;
-		if(!isHumanPlayerAbleToBeHit && character.DistanceFromPlayer <= atkAttackRange && character.AngleToPlayer <= atkAngleRange*1.2f && prevMoveData.moveType != MovelistManager.MoveTypes.NPCGrabItem)
+		bool isHumanPlayerHitSafe = humanPlayerRef.IsHeavyHitSafe || humanPlayerRef.IsDoingSpecialMove;
+		if(!isHumanPlayerHitSafe && character.DistanceFromPlayer <= atkAttackRange && character.AngleToPlayer <= atkAngleRange*1.2f && prevMoveData.moveType != MovelistManager.MoveTypes.NPCGrabItem)
 		{
 			//Save Hit Data
 			MovelistManager.HitData hitData = new MovelistManager.HitData();
@@ -678,10 +678,10 @@ public class PlayerCombatLogic : MonoBehaviour
 		bool excludeGirls = (moveData.moveType != MovelistManager.MoveTypes.grab || character.IsHumanPlayer);
 		foreach(Character npcTemp in npcsManager.ActiveNpcs)
 		{
-			bool canGrabMoveWithNPC = (moveData.moveType == MovelistManager.MoveTypes.grab && !npcTemp.CanBeGrabbed);
+			bool cannotGrabNPC = (moveData.moveType == MovelistManager.MoveTypes.grab && !npcTemp.CanBeGrabbed);
 			bool isDistanceOver = npcTemp.DistanceFromPlayer > range;
 
-			if( canGrabMoveWithNPC || isDistanceOver || npcTemp.IsHeavyHitSafe || npcTemp.IsGrabbed || npcTemp.IsDead || npcTemp.IsPianist || ( npcTemp.IsGirl && excludeGirls))
+			if( cannotGrabNPC || isDistanceOver || npcTemp.IsHeavyHitSafe || npcTemp.IsGrabbed || npcTemp.IsDead || npcTemp.IsPianist || ( npcTemp.IsGirl && excludeGirls))
 			{
 				continue;
 			}
@@ -727,16 +727,16 @@ public class PlayerCombatLogic : MonoBehaviour
 			activeNpcs.Add(npcTemp);
 		}
 		//distance
-		float closerDistSqrd =10000.0f;
+		float closerDist =10000.0f;
 		foreach (Character npcTemp in activeNpcs)
 		{
 			Vector3 toNpc = npcTemp.transform.position - transform.position;
 			toNpc.y=0;
-			float distSqrd = toNpc.magnitude;
+			float dist = toNpc.magnitude;
 
-			if (distSqrd < closerDistSqrd)
+			if (dist < closerDist)
 			{
-				closerDistSqrd = distSqrd;
+				closerDist = dist;
 				closerNpc = npcTemp;
 			}
 		}

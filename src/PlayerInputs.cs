@@ -246,13 +246,13 @@ public class PlayerInputs : MonoBehaviour
 
 		//CONVERT TO JOYSTICK POSITION
 		bool wouldReachDestination = false;
-		float goToPositionMagnitude = wantedVelocity.magnitude;
-		float goToPositionDegreeMagnitude = 1.0f;
+		float wantedSpeed = wantedVelocity.magnitude;
+		float inverseWantedSpeed = 1.0f;
 
-		if (goToPositionMagnitude < float.Epsilon)
+		if (wantedSpeed < float.Epsilon)
 			wantedVelocity = transform.forward;
 		else
-			goToPositionDegreeMagnitude = 1.0f / goToPositionMagnitude;
+			inverseWantedSpeed = 1.0f / wantedSpeed;
 
 		float angularSpeed = maxAngularVelocity;
 		float accel = acceleration;
@@ -328,8 +328,8 @@ public class PlayerInputs : MonoBehaviour
 
 			//Use character
 			newDirection = character.CurrentMovement.forcedDirection;
-			direction = Vector3.RotateTowards(direction * goToPositionDegreeMagnitude, newDirection,
-				angularSpeed * angularVelocity.Evaluate(goToPositionMagnitude / maxVelocity) * Mathf.Deg2Rad * deltaTime, 0.0f);
+			direction = Vector3.RotateTowards(direction * inverseWantedSpeed, newDirection,
+				angularSpeed * angularVelocity.Evaluate(wantedSpeed / maxVelocity) * Mathf.Deg2Rad * deltaTime, 0.0f);
 
 			prevDirection = direction;
 			lastDiagonalTime = -1.0f;
@@ -347,8 +347,8 @@ public class PlayerInputs : MonoBehaviour
 				}
 				else
 				{
-					direction = Vector3.RotateTowards(direction * goToPositionDegreeMagnitude, prevDirection,
-							angularSpeed * angularVelocity.Evaluate(goToPositionMagnitude / maxVelocity) * Mathf.Deg2Rad * deltaTime, 0.0f);
+					direction = Vector3.RotateTowards(direction * inverseWantedSpeed, prevDirection,
+							angularSpeed * angularVelocity.Evaluate(wantedSpeed / maxVelocity) * Mathf.Deg2Rad * deltaTime, 0.0f);
 				}
 			}
 			else 
@@ -357,9 +357,9 @@ public class PlayerInputs : MonoBehaviour
 			}
 		}
 			
-		wantedVelocity = Vector3.RotateTowards(wantedVelocity * goToPositionDegreeMagnitude, newDirection,
-				angularSpeed * angularVelocity.Evaluate(goToPositionMagnitude / maxVelocity) * Mathf.Deg2Rad * deltaTime, 0.0f);
-		wantedVelocity *= Mathf.MoveTowards(goToPositionMagnitude, wouldReachDestination ? 0.0f : maxVelocity, accel * deltaTime);
+		wantedVelocity = Vector3.RotateTowards(wantedVelocity * inverseWantedSpeed, newDirection,
+				angularSpeed * angularVelocity.Evaluate(wantedSpeed / maxVelocity) * Mathf.Deg2Rad * deltaTime, 0.0f);
+		wantedVelocity *= Mathf.MoveTowards(wantedSpeed, wouldReachDestination ? 0.0f : maxVelocity, accel * deltaTime);
 	}
 	
 	protected void OnWouldShotAtWalkPlane(Vector3 shootPos)

@@ -222,7 +222,7 @@ public class PlayerSounds : MonoBehaviour
 
 	private void OnAttackCharge()
 	{
-		bool flag;
+		bool shouldGrunt;
 		MovelistManager.Movement currentMovement = this.charRef.CurrentMovement;
 		switch (currentMovement.moveData.moveType)
 		{
@@ -254,13 +254,13 @@ public class PlayerSounds : MonoBehaviour
 			{
 				if (this.charRef.NPC_AI_Behaviour.CurrentTarget.IsHumanPlayer)
 				{
-					flag = (UnityEngine.Random.Range(0, 1000) % 3 == 0);
+					shouldGrunt = (UnityEngine.Random.Range(0, 1000) % 3 == 0);
 				}
 				else
 				{
-					flag = (UnityEngine.Random.Range(0, 1000) % 7 == 0);
+					shouldGrunt = (UnityEngine.Random.Range(0, 1000) % 7 == 0);
 				}
-				if (flag)
+				if (shouldGrunt)
 				{
 					this.PlayPlayerVoice(PlayerSounds.PlayerVoicesType.Grunt);
 				}
@@ -467,10 +467,10 @@ public class PlayerSounds : MonoBehaviour
 	{
 		for (int i = array.Length; i > 1; i--)
 		{
-			int num = UnityEngine.Random.Range(0, i);
-			T t = array[num];
-			array[num] = array[i - 1];
-			array[i - 1] = t;
+			int j = UnityEngine.Random.Range(0, i);
+			T tmp = array[j];
+			array[j] = array[i - 1];
+			array[i - 1] = tmp;
 		}
 	}
 

@@ -79,8 +79,8 @@ public class ProjectilePhysics : MonoBehaviour {
 	}
 	
 	protected bool DoRaycast(Vector3 x0, Vector3 x1, out RaycastHit validHit, out float ratio){
-		DALTETECVector3 newPos = (DALTETECVector3)(x1 - x0);
-		float mag = newPos.Normalize();
+		DALTETECVector3 dir = (DALTETECVector3)(x1 - x0);
+		float mag = dir.Normalize();
         if (mag < DALTETECMath.Epsilon)
         {
 			validHit = new RaycastHit();
@@ -88,7 +88,7 @@ public class ProjectilePhysics : MonoBehaviour {
 			return false;
 		}
         
-        RaycastHit[] hits = Physics.RaycastAll(new Ray(x0,(Vector3)newPos),mag);
+        RaycastHit[] hits = Physics.RaycastAll(new Ray(x0,(Vector3)dir),mag);
 		RaycastHit nearestHit = new RaycastHit();
 		nearestHit.distance = float.MaxValue;
 		bool containsVisiblePoint = false;

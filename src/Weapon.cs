@@ -58,15 +58,15 @@ public class Weapon : MonoBehaviour
 					Vector3 dir = targetPos - transform.position;
 					dir.y = 0;
 					float dist = dir.magnitude;
-					float cameraOffset = 0.045f + dist*0.21f;
+					float spreadOffset = 0.045f + dist*0.21f;
 					
 					dir.Normalize();
 					switch(counter){
 						case 2:
-							dif = Vector3.Cross(dir, Vector3.up)*cameraOffset;
+							dif = Vector3.Cross(dir, Vector3.up)*spreadOffset;
 							break;
 						case 3:
-							dif = Vector3.Cross(dir, Vector3.up)*-cameraOffset;
+							dif = Vector3.Cross(dir, Vector3.up)*-spreadOffset;
 							break;
 					}
 				}
